@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Security.Cryptography;
+using System.Globalization;
+using UnityEngine;
+
+public class SPlayerPrefs {
+    private static string secretKey = "secret";
+	private static byte[] key		= new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }; //define your keys here as a byte array, 8 bytes. 
+	private static byte[] iv		= new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }; //define your initialization vector on a byte array, 8 bytes.
+	
+	public static void SetString(string key, string value) {
+		PlayerPrefs.SetString(md5(key), encrypt(value));
+	}
+	
+	public static string GetString(string key, string defaultValue) {
+		if (!HasKey(key)) {
+			return defaultValue;
+		}
+		try {
+			string strPrefValue = decrypt(PlayerPrefs.GetString(md5(key)));
+			return strPrefValue;
+		} catch {
+			return defaultValue;
+		}
+	}     
+	
+	public static string GetString(string key) {
+		return GetString(key, string.Empty);
+	}
+
+	public static void SetInt(string key, int value) {
+		PlayerPrefs.SetString(md5(key), encrypt(value.ToString()));
+	}
+
+	public static int GetInt(string key, int defaultValue) {
+		if (!HasKey(key)) {
+			return defaultValue;
+		}
+		try {
+			string strPrefValue = decrypt(PlayerPrefs.GetString(md5(key)));
+			int intPrefValue = int.Parse(strPrefValue);
+			return intPrefValue;
+		} catch {
+			return defaultValue;
+		}
+	}
+
+	public static int GetInt(string key) {
+		return GetInt(key, 0);
+	}
+
+	public static void SetFloat(string key, float value) {
+		PlayerPrefs.SetString(md5(key), encrypt(value.ToString(CultureInfo.InvariantCulture)));
+	}
+
+	public static float GetFloat(string key, float defaultValue) {
+		if (!HasKey(key)) {
+			return defaultValue;
+		}
+		try {
+			string strPrefValue = decrypt(PlayerPrefs.GetString(md5(key)));
+			float floatPrefValue = float.Parse(strPrefValue, CultureInfo.InvariantCulture);
+			return floatPrefValue;
+		} catch {
+			return defaultValue;
+		}
+	}
+
+	public static float GetFloat(string key) {
+		return GetFloat(key, 0);
+	}
+		
+	public static bool HasKey(string key) {
+		return PlayerPrefs.HasKey(md5(key));
+	}
+	
+	public static void DeleteAll() {
+		PlayerPrefs.DeleteAll();
+	}
+	
+	public static void DeleteKey(string key) {
+		PlayerPrefs.DeleteKey(md5(key));
+	}
+	
+	public static void Save(){
+		PlayerPrefs.Save();
+	}
+	
+	#region Cryptography
+
+	public static string encrypt(string s) {
+		byte[] toEncryptArray		= Encoding.UTF8.GetBytes(s);
+		DES desCryptoService		= DES.Create();
+		ICryptoTransform cTransform = desCryptoService.CreateEncryptor(key, iv);
+		
+		byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+		return Convert.ToBase64String(resultArray);
+	}
+	
+	public static string decrypt(string s) {
+		byte[] toDecryptArray		= Convert.FromBase64String(s);
+		DES desCryptoService        = DES.Create();
+		ICryptoTransform cTransform = desCryptoService.CreateDecryptor(key, iv);
+		
+		byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
+		return Encoding.UTF8.GetString(resultArray);
+	}
+
+	#endregion
+
+	private static string md5(string s)	{
+        MD5 md5			= new MD5CryptoServiceProvider();
+        byte[] bytes	= (new UTF8Encoding()).GetBytes(s + secretKey + SystemInfo.deviceUniqueIdentifier);
+        byte[] hashBytes= md5.ComputeHash(bytes);
+
+        string hashString = string.Empty;
+        for (int i = 0; i < hashBytes.Length; i++) {
+            hashString += Convert.ToString(hashBytes[i], 16).PadLeft(2, '0');
+        }
+
+        return hashString.PadLeft(32, '0');
+	}
+}
