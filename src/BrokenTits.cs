@@ -62,7 +62,7 @@ public class BrokenTits : MonoBehaviour
             itemObj.name = "AlienBlood";
             JsonClasses.ItemParams itemParams = new JsonClasses.ItemParams();
             itemParams.ID = "AlienBlood";
-            itemObj.GetComponent<Item>().Initialize(itemParams);
+            itemObj.GetComponent<FentaVo.Item>().Initialize(itemParams);
         }
 
         if (GameConstants.isGameOver || StopBlood)

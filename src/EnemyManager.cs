@@ -201,7 +201,7 @@ public class EnemyManager : MonoBehaviour
             // that same type.
             if (GameConstants.isHorisontalEnemyActive)
             {
-                if (GameConstants.Player.PlayerType == JsonClasses.PlayerParams.PLAYER_TYPE.NO)
+                if (GameConstants.Player.PlayerType == JsonClasses.PlayerParams.PLAYER_TYPE.Default)
                 {
                     if (GameConstants.MaxGeneratedFloor >= enemy.MinFloor)
                     {

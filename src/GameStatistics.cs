@@ -23,18 +23,18 @@ public static class GameStatistics
             // later one.
             string mUUID = SPlayerPrefs.GetString("AppUIID", string.Empty);
 
-            // On first run the device fields are set to empty or zero and only Language is filled;
-            // later runs keep the defaults of a new StartAppStats.
+            // On first run the device fields and Language are filled; later runs keep the
+            // defaults of a new StartAppStats.
             if (string.IsNullOrEmpty(mUUID)) //first run
             {
-                stats.DeviceName = string.Empty;
-                stats.AppVersion = string.Empty;
-                stats.AndroidVersion = string.Empty;
-                stats.Processor = string.Empty;
-                stats.MemoySizeMB = 0;
-                stats.Resolution = string.Empty;
-                stats.GraphicsDeviceName = string.Empty;
-                stats.GraphicsMemorySizeMB = 0;
+                stats.DeviceName = GetDeviceName();
+                stats.AppVersion = GetAppVersion();
+                stats.AndroidVersion = GetAndroidVersion();
+                stats.Processor = GetProcessorProperties();
+                stats.MemoySizeMB = GetSystemMemorySize();
+                stats.Resolution = GetResolution();
+                stats.GraphicsDeviceName = GetGraphicsDeviceName();
+                stats.GraphicsMemorySizeMB = GetGraphicsMemorySize();
                 stats.Language = GetLanguage();
             }
 

@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 
 /// Json file structure
-public static class JsonClasses
+namespace JsonClasses
 {
 	#region Interior & Windows
 
@@ -374,11 +374,13 @@ public static class JsonClasses
             Collect = 0,
             Buy = 1,
             Spend = 2,
-            Cut = 3
+            Cut = 3,
+            Play = 4
         }
         public enum TIME {
             Always = 0,
             Ingame = 1,
+            Oncesession = 2,
         }
 
         public int ID;

@@ -76,9 +76,8 @@ public class MainMenu : MonoBehaviour
 
         LoadingSlider.minValue = 0f;
         // Three captures per picture: size open full shots plus size open chunk shots plus size
-        // closed shots, so TextureCntr ends at size*3. With size 30 the max is 87 while the
-        // counter reaches 90, so the bar is already full before the last captures.
-        LoadingSlider.maxValue = (size - 1) * 3;
+        // closed shots, so TextureCntr ends at size*3 and the bar is full with the last capture.
+        LoadingSlider.maxValue = size * 3;
         LoadingSlider.value = TextureCntr;
     }
 
@@ -244,7 +243,7 @@ public class MainMenu : MonoBehaviour
             ActivateItem(regenerateWindow, 
                 wndowItems.closedWindow.curtainList[Utils.RandomRange(0, wndowItems.closedWindow.curtainList.Length)].Path, true);
 
-        foreach (Item _item in wndowItems.roomList)
+        foreach (JsonClasses.Item _item in wndowItems.roomList)
         {
             // Room items are activated without color, so they keep their current tint.
             ActivateItem(regenerateWindow, _item.Path);

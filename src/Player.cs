@@ -125,7 +125,7 @@ public class Player : MonoBehaviour
             type = GameConstants.Player.CutAnimator;
         }
         // Check if player is main player
-        if (GameConstants.Player.PlayerType == PermamentPlayers.types.player
+        if (GameConstants.Player.PlayerType == JsonClasses.PlayerParams.PLAYER_TYPE.Default
             && GameConstants.isHelmetEnabled
             && GameConstants.Helmet > 0
             && !string.IsNullOrEmpty(GameConstants.Player.CutHelmetAnimator)) {
@@ -143,10 +143,10 @@ public class Player : MonoBehaviour
         if (GameConstants.Tutorial.isComplete) {
             // Gear sprites apply only to the main player type, only when enabled, and only with at
             // least one item held.
-            bool isKatana = (GameConstants.Player.PlayerType == PermamentPlayers.types.player
+            bool isKatana = (GameConstants.Player.PlayerType == JsonClasses.PlayerParams.PLAYER_TYPE.Default
                           && GameConstants.isKatanaEnabled
                           && GameConstants.Katana > 0);
-            bool isHelmet = (GameConstants.Player.PlayerType == PermamentPlayers.types.player
+            bool isHelmet = (GameConstants.Player.PlayerType == JsonClasses.PlayerParams.PLAYER_TYPE.Default
                           && GameConstants.isHelmetEnabled
                           && GameConstants.Helmet > 0
                           && !string.IsNullOrEmpty(GameConstants.Player.CutHelmetAnimator));

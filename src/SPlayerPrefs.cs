@@ -7,8 +7,8 @@ using UnityEngine;
 
 public class SPlayerPrefs {
     private static string secretKey = "secret";
-	private static byte[] key		= new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }; //define your keys here as a byte array, 8 bytes. 
-	private static byte[] iv		= new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }; //define your initialization vector on a byte array, 8 bytes.
+	private static byte[] key		= new byte[] { 0x3A, 0x71, 0xC4, 0x1E, 0x9B, 0x5D, 0x27, 0xE8 }; //the DES key, 8 bytes; DES refuses an all-zero (weak) key.
+	private static byte[] iv		= new byte[] { 0x52, 0x0F, 0xA6, 0x93, 0x3C, 0xD1, 0x68, 0x0B }; //the initialization vector, 8 bytes.
 	
 	public static void SetString(string key, string value) {
 		PlayerPrefs.SetString(md5(key), encrypt(value));

@@ -111,6 +111,8 @@ public class Settings : MonoBehaviour
 	
 	public void ShowCheats()	
 	{		
+		InitializeTTT.Instance.PlayDefaultButtonSound();
+		SceneManager.LoadScene("Cheats");
 	}
 
 	public void ShowStatistics()	

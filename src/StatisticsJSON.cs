@@ -50,4 +50,30 @@ public static class StatisticsJSON
         public Achievements[] totalAchievements;
         public Achievements[] gameAchievements;
     }
+
+    [System.Serializable]
+    public class NickNameStats
+    {
+        public string UUID;
+        public string NickName;
+    }
+
+    [System.Serializable]
+    public class TutorialStats
+    {
+        public string UUID;
+        public int Result;
+        public int Step;
+        public int Seconds;
+        public int Deaths;
+    }
+
+    [System.Serializable]
+    public class AdsStats
+    {
+        public string UUID;
+        public string Network;
+        public string Type;
+        public string Placement;
+    }
 }

@@ -158,7 +158,7 @@ static public class Utils
         }
     }
 
-    public static void OnBuyButtonClick(ShopItem shopItem, int ordedCount,int MoneyMultiplier, int Price)
+    public static void OnBuyButtonClick(JsonClasses.ShopItem shopItem, int ordedCount,int MoneyMultiplier, int Price)
     {
         // The order count is incremented before it is saved, so the stored value is the passed
         // count plus one.
@@ -210,7 +210,7 @@ static public class Utils
             GameConstants.Shop.EnergyTime = MoneyMultiplier;
         }
 
-        ChallengeUtils.CheckChallenge(Challenge.ACTION.Buy, shopItem.ID, 1, true);
+        ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Buy, shopItem.ID, 1, true);
 
         // An item with both a price and a coin amount grants currency; an item with no coin amount
         // is paid for from the player's own currency. An item with a coin amount but zero price
@@ -238,7 +238,7 @@ static public class Utils
             {
                 // Only coin spending reports a Spend challenge; alien blood spending does not.
                 GameConstants.Money -= Price;
-                ChallengeUtils.CheckChallenge(Challenge.ACTION.Spend, "Money", Price, true);
+                ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Spend, "Money", Price, true);
             }
         }
 
@@ -246,7 +246,7 @@ static public class Utils
         SaveLoadData.SaveData();
     }
 
-    public static void SaveDataForStatistics(ShopItem shopItem)
+    public static void SaveDataForStatistics(JsonClasses.ShopItem shopItem)
     {
         int boughtsCountFromPrefs = SPlayerPrefs.GetInt(shopItem.ID, 0);
         SPlayerPrefs.SetInt(shopItem.ID, boughtsCountFromPrefs = boughtsCountFromPrefs + 1);

@@ -394,7 +394,7 @@ namespace FentaVo
 			else if (GameConstants.MaxGeneratedFloor == GameConstants.TruckManFloor && !GameConstants.isTruckManShowed)
 			{
 				GameObject truckman = (GameObject)Instantiate(Resources.Load("Prefabs/TruckMan/Truckman1"), activeFloor.transform);
-				truckman.name = "Truckman";
+				truckman.name = "TruckMan";
 				return true;
 			}
 
@@ -421,8 +421,7 @@ namespace FentaVo
 		private void HideTruckMan(GameObject activeFloor)
 		{
 			// The helper is found by the floor name compared against TruckManFloor plus
-			// DefaultFloor. Find searches for "TruckMan", while IsTruckManFloor names the instance
-			// "Truckman".
+			// DefaultFloor, under the name "TruckMan" that IsTruckManFloor gives it.
 			if (activeFloor.name.Equals((GameConstants.TruckManFloor + GameConstants.DefaultFloor).ToString()))
 			{
 				Transform truckMan = activeFloor.transform.Find("TruckMan");

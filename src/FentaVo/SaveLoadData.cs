@@ -89,9 +89,8 @@ namespace FentaVo
             SPlayerPrefs.SetString("Settings.Language", GameConstants.Settings.Language);
             SPlayerPrefs.SetInt("Challenges.lastLevel", GameConstants.Challenges.lastLevel);
             SPlayerPrefs.SetInt("Challenges.lastCompleted", GameConstants.Challenges.lastCompleted);
-            // This key differs from the "DayGiftMoney" key used by GetDayGift and
-            // UpdateDayGiftMoney, so the two hold separate values.
-            SPlayerPrefs.SetInt("GameConstants.DayGiftMoney", GameConstants.DayGiftMoney);
+            // The same "DayGiftMoney" key as GetDayGift and UpdateDayGiftMoney use.
+            SPlayerPrefs.SetInt("DayGiftMoney", GameConstants.DayGiftMoney);
             SPlayerPrefs.SetFloat("AchievementSkills.Money_Mult", GameConstants.AchievementSkills.Money_Mult);
             SPlayerPrefs.SetFloat("AchievementSkills.Score_Mult", GameConstants.AchievementSkills.Score_Mult);
             SPlayerPrefs.SetInt("AchievementSkills.Katana_Slot_Inc", GameConstants.AchievementSkills.Katana_Slot_Inc);
@@ -320,7 +319,7 @@ namespace FentaVo
             // Challenges start at level 1 on a fresh install, not 0.
             GameConstants.Challenges.lastLevel = SPlayerPrefs.GetInt("Challenges.lastLevel", 1);
             GameConstants.Challenges.lastCompleted = SPlayerPrefs.GetInt("Challenges.lastCompleted", 0);
-            GameConstants.DayGiftMoney = SPlayerPrefs.GetInt("GameConstants.DayGiftMoney", 0);
+            GameConstants.DayGiftMoney = SPlayerPrefs.GetInt("DayGiftMoney", 0);
             GameConstants.AchievementSkills.Money_Mult = SPlayerPrefs.GetFloat("AchievementSkills.Money_Mult", 1f);
             GameConstants.AchievementSkills.Score_Mult = SPlayerPrefs.GetFloat("AchievementSkills.Score_Mult", 1f);
             GameConstants.AchievementSkills.Katana_Slot_Inc = SPlayerPrefs.GetInt("AchievementSkills.Katana_Slot_Inc", 0);

@@ -1,0 +1,161 @@
+// Stand-in of the Unity player, which is not rebuilt: it opens the game's first scene, builds each
+// scene the scripts load from its layout in Scenes/, runs frames of 1/60 s, and feeds the game
+// taps, holds, swipes and keys. It reads the screen back as text.
+using System;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class StandInPlayer
+{
+    public const float FrameTime = 1f / 60f;
+
+    public bool HasQuit { get; private set; }
+
+    public readonly string DataFolder;
+
+    /// <summary>The saves of the game go into dataFolder, so two runs on it continue one game.</summary>
+    public StandInPlayer(string dataFolder)
+    {
+        DataFolder = Path.GetFullPath(dataFolder);
+        Directory.CreateDirectory(DataFolder);
+        // The game writes some saves beside the working directory, as a desktop player does.
+        Directory.SetCurrentDirectory(DataFolder);
+        Application.persistentDataPath = DataFolder;
+        EngineLoop.SceneBuilder = BuildScene;
+        Application.quitting += () => HasQuit = true;
+        // The game's scripts must be loaded for the layouts to find their components.
+        System.Reflection.Assembly.Load("Game");
+    }
+
+    static bool BuildScene(string name)
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".json");
+        if (!File.Exists(file))
+        {
+            Console.WriteLine("Scene " + name + " has no layout in the stand-in player: it is empty.");
+            return false;
+        }
+        Layout.LoadScene(file);
+        return true;
+    }
+
+    public void Start() { EngineLoop.OpenScene("MainMenu"); }
+
+    /// <summary>Runs frames for the given seconds, or until the game quits.</summary>
+    public void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds - FrameTime / 2 && !HasQuit; t += FrameTime) EngineLoop.Frame(FrameTime);
+    }
+
+    /// <summary>Presses the Button, or flips the Toggle, at a path from a root of the scene.</summary>
+    public string Click(string path)
+    {
+        GameObject go = EngineLoop.FindPath(path);
+        if (go == null || !go.activeInHierarchy) return "no active object at " + path;
+        Button button = go.GetComponent<Button>();
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (button != null)
+        {
+            if (!button.interactable || !button.enabled) return path + " is not interactable";
+            button.onClick.Invoke();
+        }
+        else if (toggle != null)
+        {
+            if (!toggle.interactable) return path + " is not interactable";
+            if (!(toggle.isOn && toggle.group != null && !toggle.group.allowSwitchOff)) toggle.isOn = !toggle.isOn;
+        }
+        else return "no button or toggle at " + path;
+        Wait(FrameTime);
+        return null;
+    }
+
+    public string Type(string path, string text)
+    {
+        GameObject go = EngineLoop.FindPath(path);
+        InputField field = go != null && go.activeInHierarchy ? go.GetComponent<InputField>() : null;
+        if (field == null) return "no input field at " + path;
+        field.text = text;
+        Wait(FrameTime);
+        return null;
+    }
+
+    /// <summary>Holds the screen (Mouse0) on its left or right half.</summary>
+    public void Hold(float seconds, bool left)
+    {
+        Input.SetMouse(true, new Vector3(Screen.width * (left ? 0.25f : 0.75f), Screen.height * 0.5f, 0));
+        Wait(seconds);
+        Input.SetMouse(false, Input.mousePosition);
+        Wait(FrameTime);
+    }
+
+    /// <summary>A touch that starts low and ends high on the screen.</summary>
+    public void Swipe()
+    {
+        Input.AddTouch(TouchPhase.Began, new Vector2(Screen.width / 2f, Screen.height * 0.2f));
+        Wait(FrameTime);
+        Input.AddTouch(TouchPhase.Ended, new Vector2(Screen.width / 2f, Screen.height * 0.8f));
+        Wait(FrameTime);
+    }
+
+    public string Key(string name)
+    {
+        KeyCode key;
+        if (!Enum.TryParse(name, out key)) return "no key " + name;
+        Input.PressKey(key);
+        Wait(FrameTime);
+        return null;
+    }
+
+    /// <summary>The scene's name and each active Text, Button, Toggle, InputField and Slider.</summary>
+    public string ReadScreen()
+    {
+        StringBuilder sb = new StringBuilder("Scene " + EngineLoop.ActiveScene + "\n");
+        foreach (GameObject go in EngineLoop.AllObjects())
+        {
+            if (!go.activeInHierarchy) continue;
+            string path = EngineLoop.PathOf(go);
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled) sb.Append("  " + path + ": \"" + text.text + "\"\n");
+            Button button = go.GetComponent<Button>();
+            if (button != null) sb.Append("  " + path + " [button" + (button.interactable && button.enabled ? "" : ", not interactable") + "]\n");
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null) sb.Append("  " + path + " [toggle " + (toggle.isOn ? "on" : "off") + "]\n");
+            InputField field = go.GetComponent<InputField>();
+            if (field != null) sb.Append("  " + path + " [input \"" + field.text + "\"]\n");
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null) sb.Append("  " + path + " [slider " + slider.value + "/" + slider.maxValue + "]\n");
+        }
+        return sb.ToString();
+    }
+
+    /// <summary>Runs one command line; gives what it prints, or null.</summary>
+    public string Run(string line)
+    {
+        string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0 || parts[0].StartsWith("#")) return null;
+        float seconds;
+        switch (parts[0])
+        {
+            case "wait":
+                if (parts.Length < 2 || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return "wait takes seconds";
+                Wait(seconds);
+                return null;
+            case "click": return parts.Length < 2 ? "click takes a path" : Click(parts[1]);
+            case "type": return parts.Length < 2 ? "type takes a path and a text" : Type(parts[1], parts.Length > 2 ? parts[2] : "");
+            case "hold":
+                if (parts.Length < 3 || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) || (parts[2] != "left" && parts[2] != "right"))
+                    return "hold takes seconds and left or right";
+                Hold(seconds, parts[2] == "left");
+                return null;
+            case "swipe": Swipe(); return null;
+            case "key": return parts.Length < 2 ? "key takes a name" : Key(parts[1]);
+            case "screen": return ReadScreen();
+            default: return "unknown command " + parts[0];
+        }
+    }
+
+    /// <summary>Ends the run: the player saves PlayerPrefs.</summary>
+    public void Stop() { PlayerPrefs.Save(); }
+}
