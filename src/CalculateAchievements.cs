@@ -34,7 +34,8 @@ public static class CalculateAchievements {
 
     public static void Save()
     {
-        string json = JsonUtility.ToJson(achievementsList);
+        // Loaded first, so a save before any recount keeps the achievements instead of an empty file.
+        string json = JsonUtility.ToJson(GetAchievements());
         string path = GetAchievementsPath();
         // The file holds encrypted JSON; reading must decrypt it with the same helper.
         System.IO.File.WriteAllText(path, SPlayerPrefs.encrypt(json));

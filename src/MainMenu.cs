@@ -420,6 +420,7 @@ public class MainMenu : MonoBehaviour
         // Skipping marks the tutorial as complete, so later Play presses go straight to the game.
         InitializeTTT.Instance.UploadTutorialData(2, 0, 0, 0);
         GameConstants.Tutorial.isComplete = true;
+        SaveLoadData.SaveTutorialProgress();
         SceneManager.LoadScene("Game");
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,8 @@ public static class Harness
     public static StandInPlayer Restart(string folder)
     {
         EngineLoop.Reset();
+        // A new process starts with the game's static state unset.
+        typeof(CalculateAchievements).GetField("achievementsList", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         GameConstants.ResetGameData();
         GameConstants.isFirstInitialize = true;
         GameConstants.Challenges.Clear();

@@ -5,7 +5,7 @@
 // strings, bools, [x,y(,z)] vectors, [r,g,b(,a)] colours, a Resources path for a Sprite or an
 // AudioClip, "@Root/Child" for another object of the same file (or its component of the field's
 // type), arrays of these, and for an event (onClick, onValueChanged) a list of bindings
-// {"target": "@path", "method": "Name" or "Type.Name", "arg": optional argument}.
+// {"target": "@path", "method": "Name", "Type.Name" or "GameObject.SetActive", "arg": optional argument}.
 // A "RectTransform" entry makes the object's transform a RectTransform.
 using System;
 using System.Collections;
@@ -146,7 +146,8 @@ namespace UnityEngine
                     string typeName = null;
                     int dot = method.LastIndexOf('.');
                     if (dot > 0) { typeName = method.Substring(0, dot); method = method.Substring(dot + 1); }
-                    Component target = go.components.FirstOrDefault(c => (typeName == null || c.GetType().Name == typeName || c.GetType().FullName == typeName)
+                    // "GameObject.SetActive" targets the object itself, as the engine's events can.
+                    Object target = typeName == "GameObject" ? go : go.components.FirstOrDefault(c => (typeName == null || c.GetType().Name == typeName || c.GetType().FullName == typeName)
                         && c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Any(m => m.Name == method));
                     if (target == null) throw new Exception("Layout: no method " + method + " on " + go.name);
                     object arg = null;

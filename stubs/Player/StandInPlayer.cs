@@ -1,6 +1,7 @@
 // Stand-in of the Unity player, which is not rebuilt: it opens the game's first scene, builds each
 // scene the scripts load from its layout in Scenes/, runs frames of 1/60 s, and feeds the game
-// taps, holds, swipes and keys. It reads the screen back as text.
+// taps, holds, swipes and keys. It reads the screen back as text; what a disabled Canvas holds
+// is not drawn, so it is neither read nor pressed.
 using System;
 using System.IO;
 using System.Text;
@@ -53,7 +54,7 @@ public class StandInPlayer
     public string Click(string path)
     {
         GameObject go = EngineLoop.FindPath(path);
-        if (go == null || !go.activeInHierarchy) return "no active object at " + path;
+        if (go == null || !Shown(go)) return "no active object at " + path;
         Button button = go.GetComponent<Button>();
         Toggle toggle = go.GetComponent<Toggle>();
         if (button != null)
@@ -114,7 +115,7 @@ public class StandInPlayer
         StringBuilder sb = new StringBuilder("Scene " + EngineLoop.ActiveScene + "\n");
         foreach (GameObject go in EngineLoop.AllObjects())
         {
-            if (!go.activeInHierarchy) continue;
+            if (!Shown(go)) continue;
             string path = EngineLoop.PathOf(go);
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append("  " + path + ": \"" + text.text + "\"\n");
@@ -128,6 +129,18 @@ public class StandInPlayer
             if (slider != null) sb.Append("  " + path + " [slider " + slider.value + "/" + slider.maxValue + "]\n");
         }
         return sb.ToString();
+    }
+
+    /// <summary>Active, and under no disabled Canvas.</summary>
+    static bool Shown(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            Canvas canvas = t.GetComponent<Canvas>();
+            if (canvas != null && !canvas.enabled) return false;
+        }
+        return true;
     }
 
     /// <summary>Runs one command line; gives what it prints, or null.</summary>
@@ -156,6 +169,10 @@ public class StandInPlayer
         }
     }
 
-    /// <summary>Ends the run: the player saves PlayerPrefs.</summary>
-    public void Stop() { PlayerPrefs.Save(); }
+    /// <summary>Ends the run as the app quits: every object gets OnDisable and OnDestroy, then PlayerPrefs are saved.</summary>
+    public void Stop()
+    {
+        EngineLoop.Reset();
+        PlayerPrefs.Save();
+    }
 }

@@ -2,7 +2,6 @@
 // ScaleTo and MoveToX bring an object's local scale or local x to a target over a time with an
 // ease, frame by frame.
 using System;
-using System.Collections;
 using UnityEngine;
 
 public class Tween : MonoBehaviour
@@ -33,18 +32,28 @@ public class Tween : MonoBehaviour
     static void Run(GameObject target, float seconds, EaseType ease, Action<float> apply)
     {
         Tween tween = target.AddComponent<Tween>();
-        tween.StartCoroutine(tween.Animate(seconds, ease, apply));
+        tween.start = Time.time;
+        tween.end = Time.time + seconds;
+        tween.ease = ease;
+        tween.apply = apply;
+        apply(0f);
     }
 
-    IEnumerator Animate(float seconds, EaseType ease, Action<float> apply)
+    float start, end;
+    EaseType ease;
+    Action<float> apply;
+
+    // Driven by Update, which runs before the scripts' coroutines in a frame, and ending on the
+    // clock WaitForSeconds uses: a script that waits the tween's time and then places the object
+    // has the last word, as it has with an Update-driven tweening library.
+    void Update()
     {
-        for (float time = 0; time < seconds; time += Time.deltaTime)
+        if (Time.time >= end)
         {
-            apply(Ease(ease, time / seconds));
-            yield return null;
+            apply(1f);
+            Destroy(this);
         }
-        apply(1f);
-        Destroy(this);
+        else apply(Ease(ease, (Time.time - start) / (end - start)));
     }
 
     static float Ease(EaseType ease, float t)
