@@ -250,6 +250,8 @@ public class DeadUI : MonoBehaviour {
 		GameConstants.EnergyTime = 0f;
 		GameConstants.Speed.ENERGY_SPEED = 0f;
 		canvas.enabled = false;
+		// The death screen is closed, so Escape pauses again instead of ending the run.
+		isActive = false;
 		GameUI.Instance.UpdateData();
 	}
 	

@@ -413,9 +413,14 @@ public class Tutorial : MonoBehaviour {
 		ShowText(LocalizationManager.GetLocalizedValue("Tutorial_Step6"));
 
 		// The loop waits until the player's z passes the hazard's floor, three parents above the
-		// hazard instance, by 0.5. It also keeps waiting while no window hazard exists yet.
+		// hazard instance, by 0.5. It also keeps waiting while no window hazard exists yet, and
+		// queues another when the hazard has left the screen meanwhile.
 		while (GameConstants.Tutorial.isPaused || (!windowEnemy || player_script.transform.position.z < windowEnemy.transform.parent.parent.parent.position.z + .5f))
+		{
+			if (!windowEnemy)
+				WFPotGenerate = true;
 			yield return new WaitForSeconds(.2f);
+		}
 
 		HideText();
 

@@ -62,33 +62,58 @@ public class PlayTests
         return go;
     }
 
-    /// <summary>A hazard on that wall about to meet the hero, as a player sees it coming.</summary>
-    static bool Danger(bool left)
+    static Dictionary<GameObject, float> lastZ = new Dictionary<GameObject, float>();
+
+    /// <summary>Seconds (up to 2) until the hero, held or let go on that wall, first touches one of
+    /// the hazards seen coming there.</summary>
+    static float Contact(List<(float z, float v, float half, bool left)> hazards, bool left, bool hold)
     {
-        float z = Hero.position.z;
+        float z = Hero.position.z, v = Utils.GetNewPLayerPosition(hold ? GameConstants.Player.UpSpeed : GameConstants.Player.DownSpeed);
+        for (float t = 0; t < 2; t += Frame)
+        {
+            float hero = Mathf.Clamp(z + v * t, GameConstants.Player.MinPosition, GameConstants.Player.MaxPosition);
+            foreach (var h in hazards)
+            {
+                float hz = h.z + h.v * t;
+                if (h.left == left && hz > -4 && System.Math.Abs(hz - hero) < h.half + 0.3f) return t;
+            }
+        }
+        return 2;
+    }
+
+    /// <summary>One frame of a player who watches the hazards come and climbs (or rests) on the wall
+    /// that they reach last.</summary>
+    static void PlayFrame(StandInPlayer player, bool climb)
+    {
+        List<(float, float, float, bool)> hazards = new List<(float, float, float, bool)>();
+        Dictionary<GameObject, float> now = new Dictionary<GameObject, float>();
         foreach (GameObject g in EngineLoop.AllObjects())
         {
             BoxCollider box = g.activeInHierarchy && g.GetComponent<Enemy>() != null ? g.GetComponent<BoxCollider>() : null;
-            if (box == null || !box.enabled || (g.transform.position.x < 0) != left) continue;
-            bool falling = g.transform.parent != null && g.transform.parent.gameObject.tag == "FallingEnemy";
-            float half = box.size.z / 2, hz = g.transform.position.z;
-            if (hz - half < z + 0.25f + (falling ? 1.8f : 0.5f) && hz + half > z - 0.3f) return true;
+            if (box == null || !box.enabled) continue;
+            float z = now[g] = g.transform.position.z;
+            hazards.Add((z, lastZ.TryGetValue(g, out float z0) ? (z - z0) / Frame : -1f, box.size.z / 2, g.transform.position.x < 0));
         }
-        return false;
+        lastZ = now;
+        bool side = HeroLeft;
+        (bool left, bool hold) best = (side, climb);
+        foreach (var option in new[] { (!side, climb), (side, !climb), (!side, !climb) })
+            if (Contact(hazards, option.Item1, option.Item2) > Contact(hazards, best.left, best.hold)) best = option;
+        Press(best.hold || best.left != side, best.left);
+        player.Wait(Frame);
     }
 
-    /// <summary>One frame of a player who climbs or rests, and changes wall when a hazard comes.</summary>
-    static void PlayFrame(StandInPlayer player, bool climb)
+    /// <summary>Climbs on the hero's wall, whatever comes, until done.</summary>
+    static void ClimbUntil(StandInPlayer player, System.Func<bool> done, float seconds)
     {
-        bool left = HeroLeft;
-        if (Danger(left) && !Danger(!left)) { left = !left; climb = true; }
-        Press(climb, left);
-        player.Wait(Frame);
+        WaitUntil(player, () => { Press(true, HeroLeft); return done(); }, seconds);
+        Press(false, HeroLeft);
     }
 
     [Fact]
     public void HoldingTheScreenCountsFloorsAndPickupsCount()
     {
+        int errors = EngineLoop.ErrorCount;
         StandInPlayer player = StartRun(11);
         GameConstants.Cheats.GodMode = true; // no hazard ends this run
         player.Wait(1);
@@ -96,14 +121,16 @@ public class PlayTests
         Assert.Equal(1, GameConstants.MaxFloor);
         Assert.Equal(0, GameConstants.Score);
 
-        player.Hold(2, true);
+        player.Hold(2.5f, true);
         Assert.True(HeroLeft);
         int floor = GameConstants.MaxFloor;
-        Assert.InRange(floor, 5, 7);
-        Assert.Equal(floor - 1, GameConstants.Score);
+        Assert.InRange(floor, 5, 8);
+        // A point for each rope that raises the floor (a floor that left the screen first is skipped).
+        Assert.InRange(GameConstants.Score, floor - 2, floor - 1);
         Assert.Equal(floor, GameConstants.BestFloor);
+        Assert.Equal(GameConstants.Score, GameConstants.BestScore);
         Assert.Contains("GameUI/Floor: \"" + (floor - 1) + "\"", player.ReadScreen());
-        Assert.Contains("GameUI/Score: \"" + (floor - 1) + "\"", player.ReadScreen());
+        Assert.Contains("GameUI/Score: \"" + GameConstants.Score + "\"", player.ReadScreen());
 
         // Let go: the hero slides down past the ropes of floors already counted.
         player.Wait(3);
@@ -117,19 +144,38 @@ public class PlayTests
         foreach (Transform t in holder) Object.Destroy(t.gameObject);
         holder.gameObject.SetActive(true);
         Spawn("Prefabs/Items/Money", "Money", holder);
-        WaitUntil(player, () => { Press(true, true); return GameConstants.Money > 0; }, 3);
-        player.Hold(0.5f, true);
+        ClimbUntil(player, () => GameConstants.Money > 0, 3);
+        player.Wait(Frame);
         Assert.Equal(10, GameConstants.Money);
         Assert.Equal(10, GameConstants.OneGameStatistics.Money);
         Assert.Contains("GameUI/Money: \"$ 10\"", player.ReadScreen());
 
         // Holding the right half takes the hero to the right wall; the building brings hazards
         // and pickups to the windows and falling hazards by their period.
-        player.Hold(2, false);
+        bool inWindow = false, falling = false;
+        for (float t = 0; t < 3; t += Frame)
+        {
+            Press(true, false);
+            player.Wait(Frame);
+            inWindow |= GameObject.FindGameObjectsWithTag("Window").Any(w => w.transform.Find("Enemy").childCount > 0);
+            falling |= GameObject.FindGameObjectsWithTag("FallingEnemy").Any(s => s.transform.childCount > 0);
+        }
+        Press(false, false);
         Assert.False(HeroLeft);
         Assert.True(GameConstants.MaxFloor > floor);
-        Assert.Contains(GameObject.FindGameObjectsWithTag("Window"), w => w.transform.Find("Enemy").childCount > 0);
-        Assert.Contains(GameObject.FindGameObjectsWithTag("FallingEnemy"), s => s.transform.childCount > 0);
+        Assert.True(inWindow);
+        Assert.True(falling);
+        Assert.Equal(errors, EngineLoop.ErrorCount); // no script threw
+    }
+
+    /// <summary>An air conditioner (which nothing protects from but god mode) at the hero.</summary>
+    static void Kill(StandInPlayer player)
+    {
+        // A box taken on the way may have started a god mode.
+        GameConstants.isGodModeShield = GameConstants.isGodModeFalling = false;
+        SpawnAtHero("Prefabs/Enemys/AC", "AC");
+        WaitUntil(player, () => GameConstants.isGameOver, 1);
+        Assert.True(GameConstants.isGameOver);
     }
 
     [Fact]
@@ -137,9 +183,9 @@ public class PlayTests
     {
         StandInPlayer player = StartRun(5);
         GameConstants.AlienBlood = 30;
-        // A brick falls on the resting hero's wall.
-        EnemyManager.Instance.CreateEnemy(0, HeroLeft ? 1 : 0);
-        WaitUntil(player, () => GameConstants.isGameOver, 5);
+        // A brick falls on the hero's wall, and the hero climbs into it.
+        EnemyManager.Instance.CreateEnemy(0, HeroLeft ? 0 : 1);
+        ClimbUntil(player, () => GameConstants.isGameOver, 5);
         Assert.True(GameConstants.isGameOver);
         Assert.Equal("Brick", GameConstants.WasKilledBy);
         string screen = player.ReadScreen();
@@ -162,8 +208,7 @@ public class PlayTests
         player.Wait(2);
         GameConstants.isKatanaEnabled = true;
         GameConstants.KatanaSlot = 2;
-        SpawnAtHero("Prefabs/Enemys/AC", "AC");
-        WaitUntil(player, () => GameConstants.isGameOver, 1);
+        Kill(player);
         player.Wait(1);
         screen = player.ReadScreen();
         Assert.Contains("DeadUI/RevivalAB/Price: \"5\"", screen);
@@ -176,8 +221,7 @@ public class PlayTests
 
         // After an ad (the stand-in's ad always finishes).
         player.Wait(3.5f);
-        SpawnAtHero("Prefabs/Enemys/AC", "AC");
-        WaitUntil(player, () => GameConstants.isGameOver, 1);
+        Kill(player);
         player.Wait(1);
         Assert.Null(player.Click("DeadUI/RevivalAds"));
         Assert.False(GameConstants.isGameOver);
@@ -185,17 +229,24 @@ public class PlayTests
 
         // Game over: saved, and the GameOver scene is loaded.
         player.Wait(3.5f);
-        SpawnAtHero("Prefabs/Enemys/AC", "AC");
-        WaitUntil(player, () => GameConstants.isGameOver, 1);
+        Kill(player);
         player.Wait(1);
         Assert.Contains("DeadUI/RevivalAds [button, not interactable]", player.ReadScreen());
+        int best = GameConstants.BestFloor, bestScore = GameConstants.BestScore;
         Assert.Null(player.Click("DeadUI/GameOver"));
         Assert.Equal("GameOver", EngineLoop.ActiveScene);
+
+        // The best floor and score are kept across a restart.
+        Harness.Restart(player.DataFolder).Wait(1);
+        Assert.True(best > 1);
+        Assert.Equal(best, GameConstants.BestFloor);
+        Assert.Equal(bestScore, GameConstants.BestScore);
     }
 
     [Fact]
     public void TheTutorialRunsItsStepsRestartsOnDeathAndFinishes()
     {
+        int errors = EngineLoop.ErrorCount;
         Random.InitState(1);
         StandInPlayer player = Harness.NewGame();
         player.Wait(3);
@@ -229,8 +280,8 @@ public class PlayTests
             }
             else if (step == 3 && GameConstants.Tutorial.deadCntd == 0)
             {
-                // The first time round the player does not dodge, and the hazard ends the try.
-                Press(false, HeroLeft);
+                // The first time round the player climbs and does not dodge: a hazard ends the try.
+                Press(true, HeroLeft);
                 player.Wait(Frame);
             }
             else PlayFrame(player, step >= 4);
@@ -238,6 +289,7 @@ public class PlayTests
         Press(false, true);
 
         Assert.Equal(keys.Select(LocalizationManager.GetLocalizedValue), texts);
+        Assert.Equal(errors, EngineLoop.ErrorCount);
         Assert.Equal(1, GameConstants.Tutorial.deadCntd);
         Assert.True(effectShown);
         Assert.Equal("MainMenu", EngineLoop.ActiveScene);
@@ -277,10 +329,12 @@ public class PlayTests
             Assert.Equal(bonus.ID == "CrazyMoney", GameConstants.isCrazyMoney);
             Assert.Equal(bonus.ID == "Shield", GameConstants.isGodModeShield);
             Assert.Equal(bonus.ID == "Guard", GameConstants.isGodModeFalling);
-            Assert.Equal(bonus.ID == "BonusEnemies" ? (int)bonus.Time : 0, GameConstants.BonusesEnemyCount);
+            Assert.Equal(bonus.ID == "BonusEnemies", GameConstants.BonusesEnemyCount > 0);
             Assert.Equal(bonus.ID == "Money" ? money + bonus.Money : money, GameConstants.Money);
             if (bonus.ID == "Shield") Assert.True(Player.Instance.guard.activeSelf);
             if (bonus.ID == "Guard") Assert.Equal((int)bonus.Time, GameConstants.GuardModeCount);
+            // The building may have placed one bonus enemy already.
+            if (bonus.ID == "BonusEnemies") Assert.InRange(GameConstants.BonusesEnemyCount, (int)bonus.Time - 1, (int)bonus.Time);
             if (bonus.ID == "CrazyMoney") Assert.InRange(GameConstants.CrazyMoneyTime, bonus.Time - 0.1f, bonus.Time);
         }
         Assert.Equal(bonuses.Length, seen.Count);
@@ -308,15 +362,15 @@ public class PlayTests
         GameConstants.GodModeShieldTime = 20;
         SpawnAtHero("Prefabs/Enemys/Man", "Man");
         player.Wait(2 * Frame);
-        EnemyManager.Instance.CreateEnemy(0, HeroLeft ? 1 : 0);
-        WaitUntil(player, () => GameConstants.OneGameStatistics.BrickCntr > 0, 5);
+        EnemyManager.Instance.CreateEnemy(0, HeroLeft ? 0 : 1);
+        ClimbUntil(player, () => GameConstants.OneGameStatistics.BrickCntr > 0, 5);
         Assert.False(GameConstants.isGameOver);
         Assert.Equal(1, GameConstants.Katana);
         Assert.Equal(2, GameConstants.OneGameStatistics.ManCntr);
         Assert.Equal(1, GameConstants.OneGameStatistics.BrickCntr);
 
         // A katana does not cut what it does not cut: a flower pot ends the run.
-        GameConstants.isGodModeShield = false;
+        GameConstants.isGodModeShield = GameConstants.isGodModeFalling = false;
         player.Wait(Frame);
         SpawnAtHero("Prefabs/Enemys/WFPot", "WFPot");
         player.Wait(2 * Frame);

@@ -50,10 +50,52 @@ public class StandInPlayer
         for (float t = 0; t < seconds - FrameTime / 2 && !HasQuit; t += FrameTime) EngineLoop.Frame(FrameTime);
     }
 
+    /// <summary>
+    /// The object at a path from a root of the scene; "Name[2]" is the third of siblings that
+    /// share a name, as ReadScreen prints it.
+    /// </summary>
+    public static GameObject Find(string path)
+    {
+        Transform current = null;
+        foreach (string part in path.Split('/'))
+        {
+            int index = 0, open = part.LastIndexOf('[');
+            string name = part;
+            if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index)) name = part.Substring(0, open);
+            Transform next = null;
+            foreach (GameObject go in EngineLoop.AllObjects())
+                if (go.transform.parent == current && go.name == name && index-- == 0) { next = go.transform; break; }
+            if (next == null) return null;
+            current = next;
+        }
+        return current == null ? null : current.gameObject;
+    }
+
+    static string PathOf(GameObject go)
+    {
+        string path = "";
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            int index = 0, count = 0;
+            Transform parent = t.parent;
+            foreach (GameObject other in EngineLoop.AllObjects())
+                if (other.transform.parent == parent && other.name == t.name)
+                {
+                    if (other.transform == t) index = count;
+                    count++;
+                }
+            string part = count > 1 ? t.name + "[" + index + "]" : t.name;
+            path = path.Length == 0 ? part : part + "/" + path;
+        }
+        return path;
+    }
+
     /// <summary>Presses the Button, or flips the Toggle, at a path from a root of the scene.</summary>
     public string Click(string path)
     {
-        GameObject go = EngineLoop.FindPath(path);
+        // A frame first, as a tap lands inside a frame: a scene loaded by the last command has started.
+        Wait(FrameTime);
+        GameObject go = Find(path);
         if (go == null || !Shown(go)) return "no active object at " + path;
         Button button = go.GetComponent<Button>();
         Toggle toggle = go.GetComponent<Toggle>();
@@ -74,7 +116,8 @@ public class StandInPlayer
 
     public string Type(string path, string text)
     {
-        GameObject go = EngineLoop.FindPath(path);
+        Wait(FrameTime);
+        GameObject go = Find(path);
         InputField field = go != null && go.activeInHierarchy ? go.GetComponent<InputField>() : null;
         if (field == null) return "no input field at " + path;
         field.text = text;
@@ -116,7 +159,7 @@ public class StandInPlayer
         foreach (GameObject go in EngineLoop.AllObjects())
         {
             if (!Shown(go)) continue;
-            string path = EngineLoop.PathOf(go);
+            string path = PathOf(go);
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append("  " + path + ": \"" + text.text + "\"\n");
             Button button = go.GetComponent<Button>();
