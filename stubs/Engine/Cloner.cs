@@ -32,7 +32,7 @@ namespace UnityEngine
         {
             Transform ot = original.transform;
             Transform t = (Transform)Activator.CreateInstance(ot.GetType());
-            GameObject copy = new GameObject(original.name, true, t);
+            GameObject copy = new GameObject(original.name, t);
             copy.isAsset = false;
             copy.tag = original.tag;
             copy.activeSelfFlag = original.activeSelfFlag;

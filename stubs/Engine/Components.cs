@@ -10,14 +10,11 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         internal Sprite() { }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = "Generated" };
+            return new Sprite { name = "Generated" };
         }
     }
 
@@ -106,7 +103,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component { }
 
-    public enum ForceMode { Force = 0, Impulse = 1 }
+    public enum ForceMode { Impulse = 1 }
 
     public class Rigidbody : Component
     {
@@ -151,7 +148,7 @@ namespace UnityEngine.Events
     {
         internal readonly List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
 
-        public void AddPersistentListener(Object target, string method, object argument)
+        internal void AddPersistentListener(Object target, string method, object argument)
         {
             persistent.Add((target, method, argument));
         }

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get { return EngineLoop.FixedStep; } }
         public static float fixedTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
 
         public static float deltaTime
@@ -34,9 +33,9 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Mouse0 = 323 }
+    public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began = 0, Ended = 3 }
 
     public struct Touch
     {
@@ -82,14 +81,14 @@ namespace UnityEngine
 
     public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
 
-    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
+    public enum SystemLanguage { English = 10, Russian = 30 }
 
     public static class Application
     {
         /// <summary>The folder the saves go to; the host sets it from its setting.</summary>
         public static string persistentDataPath { get; set; } = Path.GetFullPath("data");
 
-        public static string version { get; set; } = "1.0";
+        public static string version { get { return "1.0"; } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
@@ -136,8 +135,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        /// <summary>The game's Resources folder, copied beside the program by the build.</summary>
-        public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        // The game's Resources folder, copied beside the program by the build.
+        static readonly string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path) { return Load<GameObject>(path); }
 

@@ -73,7 +73,7 @@ namespace UnityEngine
                 string name = e.TryGetProperty("name", out JsonElement n) ? n.GetString() : "GameObject";
                 JsonElement comps = e.TryGetProperty("components", out JsonElement c) ? c : default;
                 bool rect = comps.ValueKind == JsonValueKind.Array && comps.EnumerateArray().Any(x => x.GetProperty("type").GetString() == "RectTransform");
-                GameObject go = new GameObject(name, true, rect ? new RectTransform() : new Transform());
+                GameObject go = new GameObject(name, rect ? new RectTransform() : new Transform());
                 if (e.TryGetProperty("tag", out JsonElement tag)) go.tag = tag.GetString();
                 if (e.TryGetProperty("active", out JsonElement active)) go.activeSelfFlag = active.GetBoolean();
                 Transform t = go.transform;

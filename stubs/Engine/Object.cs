@@ -63,16 +63,10 @@ namespace UnityEngine
             throw new ArgumentException("The Object you want to instantiate is null.");
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            EngineLoop.QueueDestroy(obj, t);
+            EngineLoop.QueueDestroy(obj);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -104,16 +98,12 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name) : this(name, false) { }
-
-        internal GameObject(string name, bool asset, Transform transformComponent = null)
+        /// <summary>Made by the layout reader and Instantiate, outside the scene until they place it.</summary>
+        internal GameObject(string name, Transform transformComponent)
         {
             this.name = name;
-            isAsset = asset;
-            AddComponentInternal(transformComponent ?? new Transform());
-            if (!asset) EngineLoop.AddRoot(this);
+            isAsset = true;
+            AddComponentInternal(transformComponent);
         }
 
         internal void AddComponentInternal(Component c)
@@ -154,11 +144,9 @@ namespace UnityEngine
             return null;
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            Component c = (Component)Activator.CreateInstance(type);
+            T c = Activator.CreateInstance<T>();
             AddComponentInternal(c);
             if (activeInHierarchy) EngineLoop.Activate(c);
             return c;
@@ -214,27 +202,9 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value); }
-        }
+        public Transform parent { get { return parentTransform; } }
 
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
-        public void SetParent(Transform newParent, bool worldPositionStays)
-        {
-            Vector3 world = position;
-            if (parentTransform != null) parentTransform.children.Remove(this);
-            else EngineLoop.RemoveRoot(gameObject);
-            parentTransform = newParent;
-            if (newParent != null) newParent.children.Add(this);
-            else if (!gameObject.isAsset) EngineLoop.AddRoot(gameObject);
-            if (worldPositionStays) position = world;
-            EngineLoop.RefreshActivation(gameObject);
-        }
-
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
         }
