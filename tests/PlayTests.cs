@@ -203,6 +203,11 @@ public class PlayTests
         int floor = GameConstants.MaxFloor;
         player.Hold(1.5f, HeroLeft);
         Assert.True(GameConstants.MaxFloor > floor);
+        // With the death screen closed, Escape pauses the run instead of ending it.
+        Assert.Null(player.Key("Escape"));
+        Assert.Equal("Game", EngineLoop.ActiveScene);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Null(player.Click("GameUI/Pause"));
 
         // The bonus revival refills the free katana slots.
         player.Wait(2);

@@ -53,6 +53,8 @@ public class ProgressTests
         Assert.DoesNotContain("Deads", saved);
 
         Harness.Restart(player.DataFolder).Wait(1);
+        // The skipped tutorial stays complete after the restart.
+        Assert.True(GameConstants.Tutorial.isComplete);
         deads = CalculateAchievements.GetAchievements().achievementsList.First(a => a.ID == "Deads");
         Assert.Equal(1, deads.Quantity);
         Assert.True(deads.Params[0].Completed);
