@@ -85,6 +85,8 @@ public class PlayTests
     /// that they reach last.</summary>
     static void PlayFrame(StandInPlayer player, bool climb)
     {
+        // Between a death in the tutorial and the new hero, there is no hero to steer.
+        if (Player.Instance == null) { player.Wait(Frame); return; }
         List<(float, float, float, bool)> hazards = new List<(float, float, float, bool)>();
         Dictionary<GameObject, float> now = new Dictionary<GameObject, float>();
         foreach (GameObject g in EngineLoop.AllObjects())

@@ -20,6 +20,11 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Object
     {
         internal bool destroyed;
@@ -112,7 +117,15 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        public Transform transform { get { return (Transform)components[0]; } }
+        public Transform transform
+        {
+            get
+            {
+                // As the engine does, a destroyed object refuses to be used.
+                if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+                return (Transform)components[0];
+            }
+        }
 
         public GameObject gameObject { get { return this; } }
 
