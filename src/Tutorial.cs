@@ -479,9 +479,13 @@ public class Tutorial : MonoBehaviour {
 			yield return new WaitForSeconds(.2f);
 
 		// The step advances only once the player is past the AC floor and that floor has moved to
-		// z 0 or below.
-		while (GameConstants.Tutorial.isPaused || player_script.transform.position.z < windowEnemy.transform.parent.parent.parent.position.z + .5f || windowEnemy.transform.parent.parent.parent.position.z > 0)
+		// z 0 or below. An AC that has left the screen meanwhile is queued again.
+		while (GameConstants.Tutorial.isPaused || !windowEnemy || player_script.transform.position.z < windowEnemy.transform.parent.parent.parent.position.z + .5f || windowEnemy.transform.parent.parent.parent.position.z > 0)
+		{
+			if (!windowEnemy)
+				ACGenerate = true;
 			yield return new WaitForSeconds(.2f);
+		}
 
 		HideText();
 
