@@ -313,6 +313,44 @@ public class PlayTests
         Assert.Equal("Game", EngineLoop.ActiveScene);
     }
 
+    /// <summary>Plays the tutorial frame by frame until done, tapping the lessons of steps 1 and 2.</summary>
+    static void PlayTutorialUntil(StandInPlayer player, System.Func<bool> done, float seconds)
+    {
+        for (int f = 0; f < 60 * seconds && !done(); f++)
+        {
+            if (GameConstants.Tutorial.currentStep <= 2 && !GameConstants.Tutorial.isStep2Complete)
+            {
+                Press(f % 20 == 0, !GameConstants.Tutorial.isStep1Complete);
+                player.Wait(Frame);
+            }
+            else PlayFrame(player, GameConstants.Tutorial.currentStep >= 4);
+        }
+    }
+
+    [Fact]
+    public void ATutorialWindowHazardThatLeftUnpassedComesAgain()
+    {
+        Random.InitState(3);
+        StandInPlayer player = Harness.NewGame();
+        player.Wait(3);
+        Assert.Null(player.Click("MainMenu/Canvas/MainMenuScreen/Play"));
+        Assert.Null(player.Click("MainMenu/Canvas/StartTutorialWindow/Start"));
+        foreach (var (step, hazard) in new[] { (6, "WFPot"), (7, "AC") })
+        {
+            PlayTutorialUntil(player, () => GameConstants.Tutorial.currentStep == step && GameObject.Find(hazard) != null, 90);
+            // The player rests at the bottom until the hazard has left the screen unpassed ...
+            Press(false, true);
+            WaitUntil(player, () => GameObject.Find(hazard) == null, 15);
+            Assert.Null(GameObject.Find(hazard));
+            // ... and the lesson brings another one instead of waiting for ever.
+            WaitUntil(player, () => GameObject.Find(hazard) != null, 5);
+            Assert.NotNull(GameObject.Find(hazard));
+            Assert.Equal(step, GameConstants.Tutorial.currentStep);
+        }
+        PlayTutorialUntil(player, () => GameConstants.Tutorial.isComplete, 60);
+        Assert.True(GameConstants.Tutorial.isComplete);
+    }
+
     [Fact]
     public void EachBoxBonusStartsWhatItNames()
     {
