@@ -11,16 +11,16 @@ public class PlayTests
 {
     const float Frame = StandInPlayer.FrameTime;
 
-    /// <summary>From the start: MainMenu, Play, skip the tutorial, the Game scene.</summary>
-    static StandInPlayer StartRun(int seed)
+    /// <summary>From the start: MainMenu, Play, then skip the tutorial for the Game scene, or start it.</summary>
+    static StandInPlayer StartRun(int seed, string choice = "Skip", string scene = "Game")
     {
         Random.InitState(seed);
         StandInPlayer player = Harness.NewGame();
         player.Wait(3);
         Assert.Null(player.Click("MainMenu/Canvas/MainMenuScreen/Play"));
-        Assert.Null(player.Click("MainMenu/Canvas/StartTutorialWindow/Skip"));
+        Assert.Null(player.Click("MainMenu/Canvas/StartTutorialWindow/" + choice));
         player.Wait(0.2f);
-        Assert.Equal("Game", EngineLoop.ActiveScene);
+        Assert.Equal(scene, EngineLoop.ActiveScene);
         return player;
     }
 
@@ -254,13 +254,8 @@ public class PlayTests
     public void TheTutorialRunsItsStepsRestartsOnDeathAndFinishes()
     {
         int errors = EngineLoop.ErrorCount;
-        Random.InitState(1);
-        StandInPlayer player = Harness.NewGame();
-        player.Wait(3);
-        Assert.Null(player.Click("MainMenu/Canvas/MainMenuScreen/Play"));
-        Assert.Null(player.Click("MainMenu/Canvas/StartTutorialWindow/Start"));
-        player.Wait(0.5f);
-        Assert.Equal("Tutorial", EngineLoop.ActiveScene);
+        StandInPlayer player = StartRun(1, "Start", "Tutorial");
+        player.Wait(0.3f);
         string[] keys = { "Tutorial_Step1", "Tutorial_Step2", "Tutorial_Step3", "Tutorial_Step4", "Tutorial_Step5",
                           "Tutorial_Step6", "Tutorial_Step7", "Tutorial_Step8", "Tutorial_Finish" };
         Assert.Contains("Canvas/Text: \"" + LocalizationManager.GetLocalizedValue(keys[0]) + "\"", player.ReadScreen());
@@ -330,11 +325,7 @@ public class PlayTests
     [Fact]
     public void ATutorialWindowHazardThatLeftUnpassedComesAgain()
     {
-        Random.InitState(3);
-        StandInPlayer player = Harness.NewGame();
-        player.Wait(3);
-        Assert.Null(player.Click("MainMenu/Canvas/MainMenuScreen/Play"));
-        Assert.Null(player.Click("MainMenu/Canvas/StartTutorialWindow/Start"));
+        StandInPlayer player = StartRun(3, "Start", "Tutorial");
         foreach (var (step, hazard) in new[] { (6, "WFPot"), (7, "AC") })
         {
             PlayTutorialUntil(player, () => GameConstants.Tutorial.currentStep == step && GameObject.Find(hazard) != null, 90);

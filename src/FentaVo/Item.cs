@@ -45,25 +45,16 @@ namespace FentaVo
 					ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Collect, "Money", money, true);
 					break;
 				case "Katana":
-					if (GameConstants.Katana < GameConstants.KatanaSlot + GameConstants.AchievementSkills.Katana_Slot_Inc)
-						GameConstants.Katana++;
-					GameConstants.Statistics.KatanasCntr++;
-					GameConstants.OneGameStatistics.KatanasCntr++;
-					ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Collect, "Katana", 1, true);
+					Collect(ref GameConstants.Katana, GameConstants.KatanaSlot + GameConstants.AchievementSkills.Katana_Slot_Inc,
+						ref GameConstants.Statistics.KatanasCntr, ref GameConstants.OneGameStatistics.KatanasCntr);
 					break;
 				case "Helmet":
-					if (GameConstants.Helmet < GameConstants.HelmetSlot + GameConstants.AchievementSkills.Helmet_Slot_Inc)
-						GameConstants.Helmet++;
-					GameConstants.Statistics.HelmetCntr++;
-					GameConstants.OneGameStatistics.HelmetCntr++;
-					ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Collect, "Helmet", 1, true);
+					Collect(ref GameConstants.Helmet, GameConstants.HelmetSlot + GameConstants.AchievementSkills.Helmet_Slot_Inc,
+						ref GameConstants.Statistics.HelmetCntr, ref GameConstants.OneGameStatistics.HelmetCntr);
 					break;
 				case "Energy":
-					if (GameConstants.Energy < GameConstants.EnergySlot)
-						GameConstants.Energy++;
-					GameConstants.Statistics.EnergyCntr++;
-					GameConstants.OneGameStatistics.EnergyCntr++;
-					ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Collect, "Energy", 1, true);
+					Collect(ref GameConstants.Energy, GameConstants.EnergySlot,
+						ref GameConstants.Statistics.EnergyCntr, ref GameConstants.OneGameStatistics.EnergyCntr);
 					break;
 				case "AlienBlood":
 					GameConstants.AlienBlood += GameConstants.Shop.AlienBloodMultiplier;
@@ -78,6 +69,16 @@ namespace FentaVo
 				GameUI.Instance.UpdateData();
 			}
 			Destroy(gameObject);
+		}
+
+		/// <summary>One more held, within the slots, counted in the statistics and the challenges.</summary>
+		private void Collect(ref int held, int slots, ref int total, ref int oneGame)
+		{
+			if (held < slots)
+				held++;
+			total++;
+			oneGame++;
+			ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Collect, itemParams.ID, 1, true);
 		}
 
 		private static void AddMoney(int value)

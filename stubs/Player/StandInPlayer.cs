@@ -3,7 +3,9 @@
 // taps, holds, swipes and keys. It reads the screen back as text; what a disabled Canvas holds
 // is not drawn, so it is neither read nor pressed.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,16 +32,11 @@ public class StandInPlayer
         System.Reflection.Assembly.Load("Game");
     }
 
-    static bool BuildScene(string name)
+    static void BuildScene(string name)
     {
         string file = Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".json");
-        if (!File.Exists(file))
-        {
-            Console.WriteLine("Scene " + name + " has no layout in the stand-in player: it is empty.");
-            return false;
-        }
-        Layout.LoadScene(file);
-        return true;
+        if (File.Exists(file)) Layout.LoadScene(file);
+        else Console.WriteLine("Scene " + name + " has no layout in the stand-in player: it is empty.");
     }
 
     public void Start() { EngineLoop.OpenScene("MainMenu"); }
@@ -54,7 +51,7 @@ public class StandInPlayer
     /// The object at a path from a root of the scene; "Name[2]" is the third of siblings that
     /// share a name, as ReadScreen prints it.
     /// </summary>
-    public static GameObject Find(string path)
+    static GameObject Find(string path)
     {
         Transform current = null;
         foreach (string part in path.Split('/'))
@@ -62,13 +59,16 @@ public class StandInPlayer
             int index = 0, open = part.LastIndexOf('[');
             string name = part;
             if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index)) name = part.Substring(0, open);
-            Transform next = null;
-            foreach (GameObject go in EngineLoop.AllObjects())
-                if (go.transform.parent == current && go.name == name && index-- == 0) { next = go.transform; break; }
-            if (next == null) return null;
-            current = next;
+            current = Siblings(current).Where(t => t.name == name).ElementAtOrDefault(index);
+            if (current == null) return null;
         }
         return current == null ? null : current.gameObject;
+    }
+
+    /// <summary>The children of parent, or the scene's roots for none.</summary>
+    static IEnumerable<Transform> Siblings(Transform parent)
+    {
+        return parent != null ? parent.Cast<Transform>() : EngineLoop.AllObjects().Where(go => go.transform.parent == null).Select(go => go.transform);
     }
 
     static string PathOf(GameObject go)
@@ -76,15 +76,8 @@ public class StandInPlayer
         string path = "";
         for (Transform t = go.transform; t != null; t = t.parent)
         {
-            int index = 0, count = 0;
-            Transform parent = t.parent;
-            foreach (GameObject other in EngineLoop.AllObjects())
-                if (other.transform.parent == parent && other.name == t.name)
-                {
-                    if (other.transform == t) index = count;
-                    count++;
-                }
-            string part = count > 1 ? t.name + "[" + index + "]" : t.name;
+            List<Transform> namesakes = Siblings(t.parent).Where(s => s.name == t.name).ToList();
+            string part = namesakes.Count > 1 ? t.name + "[" + namesakes.IndexOf(t) + "]" : t.name;
             path = path.Length == 0 ? part : part + "/" + path;
         }
         return path;
@@ -118,7 +111,7 @@ public class StandInPlayer
     {
         Wait(FrameTime);
         GameObject go = Find(path);
-        InputField field = go != null && go.activeInHierarchy ? go.GetComponent<InputField>() : null;
+        InputField field = go != null && Shown(go) ? go.GetComponent<InputField>() : null;
         if (field == null) return "no input field at " + path;
         field.text = text;
         Wait(FrameTime);
