@@ -221,6 +221,10 @@ public static class CalculateAchievements {
                     if (achievement.Params[i].Count == achievement.Quantity && !achievement.Params[i].Completed)
                     {
                         achievement.Params[i].Completed = true;
+                        GameConstants.AchievementSkills.Money_Mult += 0.1f; //10%
+                        GameConstants.AchievementSkills.Score_Mult += 0.1f; //10%
+                        GameConstants.AchievementSkills.Katana_Slot_Inc++;  //1
+                        GameConstants.AchievementSkills.Helmet_Slot_Inc++;  //1
                         // Each image is shown once per run even if several tiers share it.
                         if (!newAchievements.Contains(achievement.Params[i].Image)) {
                             newAchievements.Add(achievement.Params[i].Image);

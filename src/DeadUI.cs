@@ -205,7 +205,6 @@ public class DeadUI : MonoBehaviour {
 		GameStatistics.ClearGameUIID();
 		InitializeTTT.Instance.PlayDefaultButtonSound();
 		ChallengeUtils.CleanInGameChallengesData();
-		CalculateAchievements.Calculate("Deads");
 		FentaVo.SaveLoadData.SaveData();
 		SceneManager.LoadScene("GameOver");
 		canvas.enabled = false;

@@ -26,6 +26,7 @@ public class NickName : MonoBehaviour
     private void SetNickName()
     {
         GameConstants.Settings.Name = Name.text;
+        FentaVo.SaveLoadData.SaveData();
         InitializeTTT.Instance.UpdateNickName();
     }
 }

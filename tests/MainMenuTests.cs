@@ -124,7 +124,8 @@ public class MainMenuTests
     public void TheDailyGiftPaysTurnsIntoAClockAndStartsOverAfterClearingTheData()
     {
         StandInPlayer player = Harness.NewGame();
-        player.Wait(3);
+        // Issue 12: the first gift waits past DailyGifts' 6-second refresh for its claim.
+        player.Wait(10);
         player.Click(Menu + "DailyGift/Box");
         Assert.Equal(1000, GameConstants.Money);
         string screen = player.ReadScreen();
@@ -161,6 +162,10 @@ public class MainMenuTests
         Assert.Null(EngineLoop.FindPath("MainMenu/Canvas/NickNameWindow"));
         Assert.True(EngineLoop.FindPath("MainMenu/Canvas/Tips").activeSelf);
         Assert.Contains("\"NickName\":\"Ann\"", Assert.Single(Sent(player, "UpdateNickName")));
+        // Issue 12: tapping a character next reloads the save, which keeps the name.
+        player.Click("MainMenu/Canvas/Tips/Close");
+        player.Click(Menu + "Players/Climber");
+        Assert.Equal("Ann", GameConstants.Settings.Name);
 
         player = Harness.Restart(player.DataFolder);
         player.Wait(3);

@@ -171,7 +171,7 @@ public class PlayTests
     }
 
     /// <summary>An air conditioner (which nothing protects from but god mode) at the hero.</summary>
-    static void Kill(StandInPlayer player)
+    internal static void Kill(StandInPlayer player)
     {
         // A box taken on the way may have started a god mode.
         GameConstants.isGodModeShield = GameConstants.isGodModeFalling = false;
@@ -211,19 +211,20 @@ public class PlayTests
         Assert.Equal(0f, Time.timeScale);
         Assert.Null(player.Click("GameUI/Pause"));
 
-        // The bonus revival refills the free katana slots.
+        // The bonus revival refills the free katana slots: two, and one for each tier reached.
         player.Wait(2);
         GameConstants.isKatanaEnabled = true;
         GameConstants.KatanaSlot = 2;
+        int slots = 2 + GameConstants.AchievementSkills.Katana_Slot_Inc;
         Kill(player);
         player.Wait(1);
         screen = player.ReadScreen();
         Assert.Contains("DeadUI/RevivalAB/Price: \"5\"", screen);
         Assert.Contains("DeadUI/RevivalBonus/Price: \"20\"", screen);
-        Assert.Contains("DeadUI/RevivalBonus/Katana/Value: \"2\"", screen);
+        Assert.Contains("DeadUI/RevivalBonus/Katana/Value: \"" + slots + "\"", screen);
         Assert.Null(player.Click("DeadUI/RevivalBonus"));
         Assert.Equal(9, GameConstants.AlienBlood);
-        Assert.Equal(2, GameConstants.Katana);
+        Assert.Equal(slots, GameConstants.Katana);
         Assert.False(GameConstants.isGameOver);
 
         // After an ad (the stand-in's ad always finishes).

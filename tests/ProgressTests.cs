@@ -40,15 +40,22 @@ public class ProgressTests
         player.Wait(1);
         Assert.Equal("Game", EngineLoop.ActiveScene);
 
-        // The call a death makes (Enemy.GameOver): the first Deads tier is reached and shown.
-        CalculateAchievements.Calculate("Deads");
+        // A death reaches the first Deads tier, which is shown and adds its bonuses once.
+        PlayTests.Kill(player);
         JsonClasses.AchievementParams deads = CalculateAchievements.GetAchievements().achievementsList.First(a => a.ID == "Deads");
-        Assert.Equal(1, deads.Quantity);
         Assert.True(deads.Params[0].Completed);
         Assert.False(deads.Params[1].Completed);
         Assert.NotNull(Object.FindObjectOfType<AchievementEffect>());
+        Assert.Equal(1.1f, GameConstants.AchievementSkills.Money_Mult, 3);
+        Assert.Equal(1.1f, GameConstants.AchievementSkills.Score_Mult, 3);
+        Assert.Equal(1, GameConstants.AchievementSkills.Katana_Slot_Inc);
+        Assert.Equal(1, GameConstants.AchievementSkills.Helmet_Slot_Inc);
+        // Game Over counts no second death.
+        player.Wait(1);
+        Assert.Null(player.Click("DeadUI/GameOver"));
+        Assert.Equal(1, GameConstants.Achievements.DeadCntr);
+        Assert.Equal(1, deads.Quantity);
 
-        SaveLoadData.SaveData();
         string saved = File.ReadAllText(Path.Combine(player.DataFolder, "Achievements.data"));
         Assert.DoesNotContain("Deads", saved);
 
@@ -58,6 +65,7 @@ public class ProgressTests
         deads = CalculateAchievements.GetAchievements().achievementsList.First(a => a.ID == "Deads");
         Assert.Equal(1, deads.Quantity);
         Assert.True(deads.Params[0].Completed);
+        Assert.Equal(1, GameConstants.AchievementSkills.Katana_Slot_Inc);
     }
 
     [Fact]

@@ -138,7 +138,7 @@ namespace FentaVo
 
         /// <summary>
         /// Returns 0 when a gift is available, otherwise the minutes until local midnight. A first
-        /// run (no stored time) starts the clock and returns 0 at once.
+        /// run (no stored time) returns 0; the clock starts when the gift is claimed.
         /// </summary>
         public static int GetDayGift()
         {
@@ -154,7 +154,6 @@ namespace FentaVo
             }
             if (GameConstants.LastGiftTime == 0L)
             {
-                SetNextDayGiftTime();
                 return 0;
             }
             // The stored time is midnight of the claim day, so this becomes 1 from the next local
