@@ -165,10 +165,10 @@ public class Challenge : MonoBehaviour {
 		SetNewActiveChallenges();
 		for(int i=0; i<GameConstants.Challenges.ActiveChallenges.Count; ++i) {
 			if(completedPanels[i] == true) {
-				// Completed panels jump to the far right and slide in from there after leaving to
-				// the left.
+				// Completed panels jump to the far right and slide in from there to the centre after
+				// leaving to the left.
 				panels[i].transform.localPosition = new Vector3(panelsMax, panels[i].transform.localPosition.y, 0);
-				Tween.MoveToX(panels[i], panelsMax + 31, 1f, Tween.EaseType.BackOut, false);
+				Tween.MoveToX(panels[i], 0, 1f, Tween.EaseType.BackOut, false);
 				GameConstants.Challenges.lastCompleted++;
 			}
 		}

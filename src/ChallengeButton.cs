@@ -10,13 +10,13 @@ public class ChallengeButton : MonoBehaviour {
 	public GameObject ChalengeRBItem;
 	public Text ChalengeRBCount;
 
-	void Start () {
+	void OnEnable () {
 		StartCoroutine(SlowUpdate(GameConstants.SlowUpdateTime * 2));
 	}
 
 	IEnumerator SlowUpdate(float time) {
 		// Polls at twice the shared slow-update interval; the loop ends once the object is
-		// deactivated.
+		// deactivated, and starts again when it is enabled.
 		while(gameObject.activeSelf) {
 			SlowUpdate();
 			yield return new WaitForSeconds(time);

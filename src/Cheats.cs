@@ -14,10 +14,12 @@ public class Cheats : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Iterates backwards because children are being destroyed while indexed.
+	/// Iterates backwards because children are being destroyed while indexed. Each row is disabled
+	/// first, so it writes its value back now rather than at the deferred destruction.
 	/// </summary>
 	void RemoveItems () {
 		for(int i = content.childCount - 1; i >= 0; --i) {
+			content.GetChild(i).gameObject.SetActive(false);
 			Destroy(content.GetChild(i).gameObject);
 		}
 	}
@@ -88,6 +90,10 @@ public class Cheats : MonoBehaviour {
 		FentaVo.SaveLoadData.SaveData();
 		// Progress is saved before the per-run data is cleared.
 		GameConstants.ClearGameData();
+		// The rows write their values back when disabled: after the clear, so that the start floor
+		// holds, and before a second save, so that the edits are kept.
+		content.gameObject.SetActive(false);
+		FentaVo.SaveLoadData.SaveData();
 		if(GameConstants.Tutorial.isComplete) {
 			SceneManager.LoadScene("Game");
 		}
@@ -98,6 +104,8 @@ public class Cheats : MonoBehaviour {
 	
 	public  void MainMenu() {
 		GameConstants.Cheats.GodMode = GodMode.isOn;
+		// The rows write their values back when disabled, so they are disabled before the save.
+		content.gameObject.SetActive(false);
 		FentaVo.SaveLoadData.SaveData();
 		SceneManager.LoadScene("Settings");
 	}

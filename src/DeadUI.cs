@@ -264,6 +264,10 @@ public class DeadUI : MonoBehaviour {
 			Advertisement.Show("rewardedVideo", options);
 			InitializeTTT.Instance.UploadAdsData("UnityAds", "RewardedVideo", "ReviveButton");
 		}
+		else {
+			// No ad to show, so no result comes to enable the buttons again.
+			EnableAllButtons(true);
+		}
 	}
 	
 	void HandleShowResult(ShowResult result) {

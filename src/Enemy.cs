@@ -50,14 +50,19 @@ public class Enemy : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes this hazard's rule by ID and clears the DOUBLE_DOWN god mode so it never outlives
-    /// the hazard.
+    /// Removes this hazard's rule by ID and clears the DOUBLE_DOWN god mode and the horizontal
+    /// flag so they never outlive the hazard, however it goes.
     /// </summary>
     private void OnDestroy()
     {
         if (enemyParam != null && GameConstants.EnemyRules != null && GameConstants.EnemyRules.ContainsKey(enemyParam.ID))
         {
             GameConstants.EnemyRules.Remove(enemyParam.ID);
+        }
+
+        if (enemyParam != null && enemyParam.EnemyType == EnemyParam.ENEMY_TYPE.HORISONTAL)
+        {
+            GameConstants.isHorisontalEnemyActive = false;
         }
 
         if (isWhale_petun)

@@ -128,6 +128,8 @@ public class MainMenu : MonoBehaviour
             texture_full.ReadPixels(new Rect(0, 0, rt_full.width, rt_full.height), 0, 0);
             texture_full.Apply();
             RenderTexture.active = null;
+            FullCamera.targetTexture = null;
+            RenderTexture.ReleaseTemporary(rt_full);
 
             GameConstants.Interior.interiorsOpen[i] = Sprite.Create(texture_full, new Rect(0.0f, 0.0f, texture_full.width, texture_full.height), new Vector2(0.5f, 0.5f));
 
@@ -150,6 +152,8 @@ public class MainMenu : MonoBehaviour
             texture_chunk.ReadPixels(new Rect(0, 0, rt_chunk.width, rt_chunk.height), 0, 0);
             texture_chunk.Apply();
             RenderTexture.active = null;
+            ChunkCamera.targetTexture = null;
+            RenderTexture.ReleaseTemporary(rt_chunk);
 
             GameConstants.Interior.interiorsOpen_Chunk[i] = Sprite.Create(texture_chunk, new Rect(0.0f, 0.0f, texture_chunk.width, texture_chunk.height), new Vector2(0.5f, 0.5f));
 
@@ -180,6 +184,8 @@ public class MainMenu : MonoBehaviour
             texture_full.ReadPixels(new Rect(0, 0, rt_full.width, rt_full.height), 0, 0);
             texture_full.Apply();
             RenderTexture.active = null;
+            FullCamera.targetTexture = null;
+            RenderTexture.ReleaseTemporary(rt_full);
 
             GameConstants.Interior.interiorsClosed[i] = Sprite.Create(texture_full, new Rect(0.0f, 0.0f, texture_full.width, texture_full.height), new Vector2(0.5f, 0.5f));
 
@@ -421,6 +427,8 @@ public class MainMenu : MonoBehaviour
         InitializeTTT.Instance.UploadTutorialData(2, 0, 0, 0);
         GameConstants.Tutorial.isComplete = true;
         SaveLoadData.SaveTutorialProgress();
+        GameConstants.ClearGameData();
+        GameConstants.Statistics.GamesCntr += 1;
         SceneManager.LoadScene("Game");
     }
 

@@ -232,6 +232,7 @@ public class Player : MonoBehaviour
         }
         else // If start game again
         if (!GameConstants.isGameOver
+            && !GameConstants.Tutorial.isPaused
             && WalkAnimation == null
             && CutAnimation == null) {
             // Start player animation

@@ -393,13 +393,19 @@ public class Tutorial : MonoBehaviour {
 		GameConstants.Tutorial.currentStep = 6;
 
 		// If Step5 left no window hazard, this queues another and gives a floor time to recycle
-		// and spawn it. This wait ignores pause.
+		// and spawn it. This wait ignores pause, though a pause keeps the floors, and so the hazard,
+		// from coming: it then waits on for the hazard, queued again if it came and left meanwhile.
 		if (windowEnemy == null)
 		{
 			enemyInLeftSide = true;
 			WFPotGenerate = true;
 
 			yield return new WaitForSeconds(5f);
+			while (!windowEnemy)
+			{
+				WFPotGenerate = true;
+				yield return new WaitForSeconds(.2f);
+			}
 		}
 
 		// This forces the left side, so only the left-arrow branch below is taken.

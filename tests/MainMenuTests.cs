@@ -36,6 +36,9 @@ public class MainMenuTests
         } while (loading.activeSelf && ++frames < 600);
         Assert.Equal(90, bar.value);
         Assert.All(GameConstants.Interior.interiorsOpen_Chunk, Assert.NotNull);
+        // The capture cameras let go of the render textures they were given.
+        Assert.Null(EngineLoop.FindPath("FullCamera").GetComponent<Camera>().targetTexture);
+        Assert.Null(EngineLoop.FindPath("ChunkCamera").GetComponent<Camera>().targetTexture);
 
         Assert.Contains("MainMenu/Canvas/NickNameWindow/Name [input \"\"]", player.ReadScreen());
         string appStart = Assert.Single(Sent(player, "AppStart"));

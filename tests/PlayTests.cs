@@ -49,7 +49,8 @@ public class PlayTests
         else
         {
             go.name = id;
-            go.GetComponent<Enemy>().Initialize(Data<JsonClasses.Enemys>("WindowEnemys").enemysList.First(e => e.ID == id));
+            go.GetComponent<Enemy>().Initialize(Data<JsonClasses.Enemys>("WindowEnemys").enemysList
+                .Concat(Data<JsonClasses.Enemys>("BonusesEnemy").enemysList).First(e => e.ID == id));
         }
         return go;
     }
@@ -326,7 +327,18 @@ public class PlayTests
     [Fact]
     public void ATutorialWindowHazardThatLeftUnpassedComesAgain()
     {
+        int errors = EngineLoop.ErrorCount;
         StandInPlayer player = StartRun(3, "Start", "Tutorial");
+        // Climbing into the step 6 pot ends the try: the lesson starts again with no hazard, and a
+        // pause while it waits for one keeps the floors, and so the hazard, from coming.
+        PlayTutorialUntil(player, () => GameConstants.Tutorial.currentStep == 6 && GameObject.Find("WFPot") != null, 90);
+        WaitUntil(player, () => { Press(true, true); return GameConstants.Tutorial.deadCntd == 1; }, 10);
+        Press(false, true);
+        player.Wait(0.1f);
+        Assert.Null(GameObject.Find("WFPot"));
+        Assert.Null(player.Click("Canvas/Pause"));
+        player.Wait(6);
+        Assert.Null(player.Click("Canvas/PauseWindow/Continue"));
         foreach (var (step, hazard) in new[] { (6, "WFPot"), (7, "AC") })
         {
             PlayTutorialUntil(player, () => GameConstants.Tutorial.currentStep == step && GameObject.Find(hazard) != null, 90);
@@ -341,6 +353,7 @@ public class PlayTests
         }
         PlayTutorialUntil(player, () => GameConstants.Tutorial.isComplete, 60);
         Assert.True(GameConstants.Tutorial.isComplete);
+        Assert.Equal(errors, EngineLoop.ErrorCount);
     }
 
     [Fact]
@@ -405,6 +418,16 @@ public class PlayTests
         Assert.Equal(1, GameConstants.Katana);
         Assert.Equal(2, GameConstants.OneGameStatistics.ManCntr);
         Assert.Equal(1, GameConstants.OneGameStatistics.BrickCntr);
+        // A bird flying holds back the falling hazards; cut down, it holds nothing back once gone.
+        GameObject bird = Spawn("Prefabs/Enemys/Pigeon", "Pigeons", null);
+        bird.transform.position = Hero.position + new Vector3(0, 0, 2);
+        player.Wait(Frame);
+        Assert.True(GameConstants.isHorisontalEnemyActive);
+        bird.transform.position = Hero.position;
+        player.Wait(2 * Frame);
+        Assert.False(bird.GetComponent<BoxCollider>().enabled);
+        WaitUntil(player, () => bird == null, 6);
+        Assert.False(GameConstants.isHorisontalEnemyActive);
 
         // A katana does not cut what it does not cut: a flower pot ends the run.
         GameConstants.isGodModeShield = GameConstants.isGodModeFalling = false;

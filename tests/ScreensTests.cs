@@ -206,10 +206,15 @@ public class ScreensTests
         Open(player, "Settings/DebugItems/Cheats", "Cheats");
         const string row = "Cheats/Content/CheatItem(Clone)/";
         Assert.Equal("Money", Text(row + "Description"));
+        // Clear puts the cheats back and keeps the edited counters.
+        Assert.Null(player.Type(row + "Count", "555"));
+        Click(player, "Cheats/Clear");
+        Assert.Equal("555", At(row + "Count").GetComponent<InputField>().text);
         Assert.Null(player.Type(row + "Count", "777"));
         Click(player, "Cheats/GodMode");
         Open(player, "Cheats/Back", "Settings");
         Assert.Equal(777, GameConstants.Money);
+        Assert.Equal(777, SPlayerPrefs.GetInt("Money", 0)); // in the save that leaving took
         Assert.True(GameConstants.Cheats.GodMode);
 
         Open(player, "Settings/Close", "MainMenu");
@@ -220,7 +225,9 @@ public class ScreensTests
         Open(player, "Settings/DebugItems/Cheats", "Cheats");
         Assert.Equal("777", At(row + "Count").GetComponent<InputField>().text);
         Assert.True(At("Cheats/GodMode").GetComponent<Toggle>().isOn);
+        Assert.Null(player.Type(row + "Count", "888"));
         Open(player, "Cheats/Play", "Tutorial"); // a new user has not finished the tutorial
+        Assert.Equal(888, SPlayerPrefs.GetInt("Money", 0));
     }
 
     /// <summary>The Shop and ShopItem branches the jobs rest on.</summary>

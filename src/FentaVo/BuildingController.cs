@@ -34,6 +34,8 @@ namespace FentaVo
 			parentsHorisontal = GameObject.FindGameObjectsWithTag("HorisontalEnemy");
 			ReadWindowItemsData();
 			CreateTextures();
+			// Makes the interiors when no menu made them before this scene.
+			GenerateInteriorTextures();
 			ReadWindowedEnemysData();
 			ReadBonusesEnemysData();
 			ReadWindowedItemsData();
@@ -64,6 +66,13 @@ namespace FentaVo
 			height = Screen.height * 27 / 480;
 			rt_chunk = RenderTexture.GetTemporary(width, height, 24, RenderTextureFormat.ARGB32);
 			ChunkCamera.targetTexture = rt_chunk;
+		}
+
+		// The render textures taken in CreateTextures go back to the engine with the controller.
+		private void OnDestroy()
+		{
+			RenderTexture.ReleaseTemporary(rt_full);
+			RenderTexture.ReleaseTemporary(rt_chunk);
 		}
 		//Reading data from JSON file
 		private void ReadWindowItemsData()
@@ -239,9 +248,9 @@ namespace FentaVo
 					}
 				}
 				float value = Utils.RandomRange(0f, 100f);
-				// The plank appears when the rolled value is at least the band's Possibility. A
-				// band set to 0, or no matching band, never gives a plank.
-				if (possibility > 0 && possibility <= value)
+				// The plank appears when the rolled value is below the band's Possibility, a chance in
+				// percent. A band set to 0, or no matching band, never gives a plank.
+				if (possibility > 0 && value < possibility)
 					return true;
 			}
 			return false;
@@ -508,14 +517,17 @@ namespace FentaVo
 				{
 					return false;
 				}
-				if (GameConstants.BonusesEnemyCount > 0)
+				// A pending bonus enemy waits, and the floor gets a windowed enemy, while no entry
+				// of the bonus list can pass the reroll below.
+				if (GameConstants.BonusesEnemyCount > 0 && System.Array.Exists(bonusesEnemys.enemysList, e =>
+					e.MinFloor + GameConstants.FirstFloor <= GameConstants.MaxGeneratedFloor &&
+					!(GameConstants.EnemyRules.ContainsKey(e.ID) ? GameConstants.EnemyRules[e.ID] : e.OnlyOneOnScreen)))
 				{
 					GameConstants.BonusesEnemyCount--;
 					bool bonusesEnemy;
 					// Rerolls until the picked bonus enemy is allowed at this height and its ID is
 					// in EnemyRules with a false value. An ID seen for the first time is only
-					// registered, and the loop rolls again. If no bonus enemy can ever satisfy
-					// this, the loop never exits.
+					// registered, and the loop rolls again.
 					do
 					{
 						int index = Utils.RandomRange(0, bonusesEnemys.enemysList.Length);

@@ -1,7 +1,8 @@
 // Stand-in of the Unity engine's built-in components that draw, play or simulate: they keep the
 // values the scripts set and draw or play nothing. Sprites and clips are blank placeholders;
-// cameras and textures keep their sizes; an Animator's state has length 0; a Rigidbody keeps
-// the force it is given. BoxCollider gives the box that EngineLoop tests for trigger contacts.
+// cameras and textures keep their sizes, and a released temporary texture is handed out again;
+// an Animator's state has length 0; a Rigidbody keeps the force it is given. BoxCollider gives
+// the box that EngineLoop tests for trigger contacts.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -45,9 +46,20 @@ namespace UnityEngine
 
         public static RenderTexture active { get; set; }
 
+        // Temporary textures given back, which GetTemporary hands out again for the same size.
+        static readonly List<RenderTexture> released = new List<RenderTexture>();
+
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
         {
-            return new RenderTexture { width = width, height = height };
+            RenderTexture reused = released.Find(r => r.width == width && r.height == height);
+            if (reused == null) return new RenderTexture { width = width, height = height };
+            released.Remove(reused);
+            return reused;
+        }
+
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+            if (temp != null && !released.Contains(temp)) released.Add(temp);
         }
     }
 
