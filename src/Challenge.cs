@@ -120,7 +120,7 @@ public class Challenge : MonoBehaviour {
 	void Update() {
 		if(Input.GetKeyDown(KeyCode.Escape)) {
 			InitializeTTT.Instance.PlayDefaultButtonSound();
-			if(popupWindow.activeSelf == false)
+			if(!popupWindow.activeSelf)
 				CloseWindow();
 			else
 				ClosePopupWindow();
@@ -138,13 +138,13 @@ public class Challenge : MonoBehaviour {
 
 	IEnumerator AnimateCheckbox() {
 		for(int i=0; i<GameConstants.Challenges.ActiveChallenges.Count; ++i) {
-			if(GameConstants.Challenges.ActiveChallenges[i].Completed == true) {
+			if(GameConstants.Challenges.ActiveChallenges[i].Completed) {
 				Tween.ScaleTo(checks[i], new Vector3(3,3,0), 0.75f, Tween.EaseType.CubeIn);
 			}
 		}
 		yield return new WaitForSeconds(0.75f);
 		for(int i=0; i<GameConstants.Challenges.ActiveChallenges.Count; ++i) {
-			if(GameConstants.Challenges.ActiveChallenges[i].Completed == true) {
+			if(GameConstants.Challenges.ActiveChallenges[i].Completed) {
 				Tween.ScaleTo(checks[i], new Vector3(1,1,0), 0.75f, Tween.EaseType.CubeIn);
 			}
 		}
@@ -157,14 +157,14 @@ public class Challenge : MonoBehaviour {
 
 		for(int i=0; i<GameConstants.Challenges.ActiveChallenges.Count; ++i) {
 			completedPanels[i] = GameConstants.Challenges.ActiveChallenges[i].Completed;
-			if(GameConstants.Challenges.ActiveChallenges[i].Completed == true) {
+			if(GameConstants.Challenges.ActiveChallenges[i].Completed) {
 				Tween.MoveToX(panels[i], panelsMin, 1f, Tween.EaseType.BackIn, false);
 			}
 		}
 		yield return new WaitForSeconds(panelsTime);
 		SetNewActiveChallenges();
 		for(int i=0; i<GameConstants.Challenges.ActiveChallenges.Count; ++i) {
-			if(completedPanels[i] == true) {
+			if(completedPanels[i]) {
 				// Completed panels jump to the far right and slide in from there to the centre after
 				// leaving to the left.
 				panels[i].transform.localPosition = new Vector3(panelsMax, panels[i].transform.localPosition.y, 0);

@@ -30,7 +30,7 @@ public class ChallengeButton : MonoBehaviour {
 				challengeCount++;
 			}
 		}
-		ChalengeRBItem.SetActive(challengeCount > 0 ? true : false);
+		ChalengeRBItem.SetActive(challengeCount > 0);
 		ChalengeRBCount.text = challengeCount.ToString();
 	}
 }

@@ -165,7 +165,7 @@ public class DeadUI : MonoBehaviour {
 			if (testVal > 0) {
 				active = true;
 			}
-			revivalBonusKatanaText.transform.parent.gameObject.SetActive(testVal > 0 ? true : false);
+			revivalBonusKatanaText.transform.parent.gameObject.SetActive(testVal > 0);
 			revivalBonusKatanaText.text = (testVal > Katana ? Katana : testVal).ToString();
 		}
 		else {
@@ -178,7 +178,7 @@ public class DeadUI : MonoBehaviour {
 			if (testVal > 0) {
 				active = true;
 			}
-			revivalBonusHelmetText.transform.parent.gameObject.SetActive(testVal > 0 ? true : false);
+			revivalBonusHelmetText.transform.parent.gameObject.SetActive(testVal > 0);
 			revivalBonusHelmetText.text = (testVal > Helmet ? Helmet : testVal).ToString();
 		}
 		else {
@@ -191,7 +191,7 @@ public class DeadUI : MonoBehaviour {
 			if (testVal > 0) {
 				active = true;
 			}
-			revivalBonusEnergyText.transform.parent.gameObject.SetActive(testVal > 0 ? true : false);
+			revivalBonusEnergyText.transform.parent.gameObject.SetActive(testVal > 0);
 			revivalBonusEnergyText.text = (testVal > Energy ? Energy : testVal).ToString();
 		}
 		else {

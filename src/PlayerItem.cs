@@ -30,7 +30,7 @@ public class PlayerItem : MonoBehaviour
 		oldActivePlayerID = GameConstants.Player.ID;
 		this.playerParams = playerParams;
 		image.gameObject.SetActive(true);
-		price.gameObject.SetActive(!(playerParams.Price == 0));	
+		price.gameObject.SetActive(playerParams.Price != 0);	
 		price.text = playerParams.Price.ToString();	
 		// Indexes 1 and 2 are paid characters. Once ordered, the price is hidden and the entry
 		// stays clickable whatever the balance. Price 500 with Money 300 and not ordered makes it

@@ -292,8 +292,8 @@ namespace FentaVo
 				bool isItemActivated = isEnemyActivated && result ? false : ActivateItem(leftWindow);
 				bool isItemActivated2 = isEnemyActivated && !result ? false : ActivateItem(rightWindow);
 				
-				bool isLeftWindowOpened = ((result && isEnemyActivated) || isItemActivated) ? true : false;
-				bool isRightWindowOpened = ((!result && isEnemyActivated) || isItemActivated2) ? true : false;
+				bool isLeftWindowOpened = (result && isEnemyActivated) || isItemActivated;
+				bool isRightWindowOpened = (!result && isEnemyActivated) || isItemActivated2;
 
 				if (lastEnemy != null)
 				{
