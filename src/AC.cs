@@ -18,7 +18,7 @@ public class AC : MonoBehaviour
 
 	void FixedUpdate ()
 	{
-		transform.GetChild(0).transform.Rotate(new Vector3(0, 0,RotationSpeed));
+		transform.GetChild(0).Rotate(new Vector3(0, 0,RotationSpeed));
     }
     
     void OnTriggerEnter(Collider collider)

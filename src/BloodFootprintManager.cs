@@ -22,7 +22,7 @@ public class BloodFootprintManager : MonoBehaviour
 
             // Loaded from Resources by path, so moving or renaming the prefab breaks spawning at
             // runtime.
-            GameObject footprint = Instantiate(Resources.Load($"Prefabs/Blood/Footprint/Footprint")) as GameObject;
+            GameObject footprint = Instantiate(Resources.Load("Prefabs/Blood/Footprint/Footprint")) as GameObject;
             footprint.name = "Footprint";
             footprint.transform.position = position.position;
             footprint.transform.eulerAngles = position.eulerAngles;

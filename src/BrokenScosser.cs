@@ -36,10 +36,10 @@ public class BrokenScosser : MonoBehaviour
             // Three prints per burst.
             for (int i = 0; i <= 2; i++)
             {
-                GameObject footprint = Instantiate(Resources.Load($"Prefabs/Blood/Footprint/Footprint")) as GameObject;
+                GameObject footprint = Instantiate(Resources.Load("Prefabs/Blood/Footprint/Footprint")) as GameObject;
                 footprint.name = "BrokenScosser";
                 footprint.transform.position = new Vector3(gameObject.transform.parent.position.x - Utils.RandomRange(-0.2f, 0.2f),
-                    gameObject.transform.parent.position.y, gameObject.transform.parent.position.z - Utils.RandomRange(-0.3f, 0.3f + ((Time.time - startTime))));
+                    gameObject.transform.parent.position.y, gameObject.transform.parent.position.z - Utils.RandomRange(-0.3f, 0.3f + (Time.time - startTime)));
                 footprint.transform.eulerAngles = gameObject.transform.parent.eulerAngles;
             }
 

@@ -48,7 +48,7 @@ public class BrokenTits : MonoBehaviour
             particle4.gameObject.SetActive(false);
         }
 
-        if (sr.sprite.name.Equals($"BrockenTits_22"))
+        if (sr.sprite.name.Equals("BrockenTits_22"))
         {
             StopBlood = true;
         }
@@ -58,7 +58,7 @@ public class BrokenTits : MonoBehaviour
         {
             AlienBlood = true;
             // Parented three levels up so the item is not destroyed with this object.
-            GameObject itemObj = Instantiate(Resources.Load($"Prefabs/Items/AlienBlood"), gameObject.transform.parent.transform.parent.transform.parent) as GameObject;
+            GameObject itemObj = Instantiate(Resources.Load("Prefabs/Items/AlienBlood"), gameObject.transform.parent.parent.parent) as GameObject;
             itemObj.name = "AlienBlood";
             JsonClasses.ItemParams itemParams = new JsonClasses.ItemParams();
             itemParams.ID = "AlienBlood";
@@ -77,10 +77,10 @@ public class BrokenTits : MonoBehaviour
             // i = 0, 3, 6, 9 gives four prints spread from x - 0.5 to x + 0.4.
             for(int i = 0; i <= 10; i+=3)
             {
-                GameObject footprint = Instantiate(Resources.Load($"Prefabs/Blood/Footprint/Footprint")) as GameObject;
+                GameObject footprint = Instantiate(Resources.Load("Prefabs/Blood/Footprint/Footprint")) as GameObject;
                 footprint.name = "BrokenTiis";
                 footprint.transform.position = new Vector3(gameObject.transform.parent.position.x - 0.5f + (i / 10.0f), 
-                    gameObject.transform.parent.position.y, gameObject.transform.parent.position.z - Utils.RandomRange(0.3f, 0.3f + ((Time.time - startTime))));
+                    gameObject.transform.parent.position.y, gameObject.transform.parent.position.z - Utils.RandomRange(0.3f, 0.3f + (Time.time - startTime)));
                 footprint.transform.eulerAngles = gameObject.transform.parent.eulerAngles;
             }
         }

@@ -109,7 +109,7 @@ public class Challenge : MonoBehaviour {
 			toggles[i].gameObject.transform.GetChild(1).GetComponent<Image>().color = GameConstants.Challenges.ActiveChallenges[i].Quantity>0? Color.white : Color.gray;
 			toggles[i].isOn = GameConstants.Challenges.ActiveChallenges[i].Completed;
 			texts[i].text = string.Format(LocalizationManager.GetLocalizedValue(GameConstants.Challenges.ActiveChallenges[i].Text),GameConstants.Challenges.ActiveChallenges[i].Quantity);
-			tasksProgress[i].text = (GameConstants.Challenges.ActiveChallenges[i].Collected).ToString() + "/" + GameConstants.Challenges.ActiveChallenges[i].Quantity.ToString();
+			tasksProgress[i].text = GameConstants.Challenges.ActiveChallenges[i].Collected.ToString() + "/" + GameConstants.Challenges.ActiveChallenges[i].Quantity.ToString();
 			xps[i].text = string.Format(LocalizationManager.GetLocalizedValue("Challenge_XP"),GameConstants.Challenges.ActiveChallenges[i].Score);
 			tasksBar[i].minValue = 0;
 			tasksBar[i].maxValue = GameConstants.Challenges.ActiveChallenges[i].Quantity;

@@ -169,7 +169,7 @@ public class DeadUI : MonoBehaviour {
 			revivalBonusKatanaText.text = (testVal > Katana ? Katana : testVal).ToString();
 		}
 		else {
-			revivalBonusKatanaText.text = 0.ToString();
+			revivalBonusKatanaText.text = "0";
 			revivalBonusKatanaText.transform.parent.gameObject.SetActive(false);
 		}
 		if (GameConstants.isHelmetEnabled) {
@@ -182,7 +182,7 @@ public class DeadUI : MonoBehaviour {
 			revivalBonusHelmetText.text = (testVal > Helmet ? Helmet : testVal).ToString();
 		}
 		else {
-			revivalBonusHelmetText.text = 0.ToString();
+			revivalBonusHelmetText.text = "0";
 			revivalBonusHelmetText.transform.parent.gameObject.SetActive(false);
 		}
 		if (GameConstants.isEnergyEnabled) {
@@ -195,7 +195,7 @@ public class DeadUI : MonoBehaviour {
 			revivalBonusEnergyText.text = (testVal > Energy ? Energy : testVal).ToString();
 		}
 		else {
-			revivalBonusEnergyText.text = 0.ToString();
+			revivalBonusEnergyText.text = "0";
 			revivalBonusEnergyText.transform.parent.gameObject.SetActive(false);
 		}
 		revivalBonus.gameObject.SetActive(view && active);

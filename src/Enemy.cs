@@ -159,11 +159,7 @@ public class Enemy : MonoBehaviour
 
         if (collider.gameObject.name.Equals("Player") || collider.gameObject.name.Equals("Guard"))
         {
-            bool isProtected = false;
-            if (Utils.IsGodMode() || GameConstants.isWhalePetunGodMode)
-            {
-                isProtected = true;
-            }
+            bool isProtected = Utils.IsGodMode() || GameConstants.isWhalePetunGodMode;
 
             // Each katana or helmet kill adds 3 points before the score multiplier.
             int increment = 0;
@@ -508,8 +504,8 @@ public class Enemy : MonoBehaviour
     void SetSpawnAngle()
     {
         var step = Time.deltaTime * Utils.GetNewFallingPosition(enemyParam.Speed);
-        var vectorToTarget = enemy.transform.position - transform.parent.transform.position;
-        var newDirection = Vector3.RotateTowards(transform.parent.transform.forward, vectorToTarget, step, 0.0f);
+        var vectorToTarget = enemy.transform.position - transform.parent.position;
+        var newDirection = Vector3.RotateTowards(transform.parent.forward, vectorToTarget, step, 0.0f);
         transform.rotation = Quaternion.LookRotation(newDirection);
     }
 
@@ -529,9 +525,7 @@ public class Enemy : MonoBehaviour
         var animator =  gameObject.transform.parent.GetComponent<Animator>();
         if (animator != null)
 		{
-			var state = animator.GetCurrentAnimatorStateInfo(0);
-			var length = state.length;
-			StartCoroutine(SetVisible(length));
+			StartCoroutine(SetVisible(animator.GetCurrentAnimatorStateInfo(0).length));
 		}else
 		{
 			StartCoroutine(SetVisible(0.1f));

@@ -162,7 +162,7 @@ public class EnemyManager : MonoBehaviour
     /// Shows a warning, waits 1.5 s, then spawns the pair in the first two spawn parents; the
     /// interval is extended so no other hazard spawns meanwhile.
     /// </summary>
-    System.Collections.IEnumerator CreateWhale_Petun()
+    IEnumerator CreateWhale_Petun()
     {
         GameConstants.isWhale_petun = false;
         GameUI.Instance.ShowBoxItem(GameConstants.Whale_petun_Param.ID, Color.red);

@@ -355,7 +355,7 @@ public class Player : MonoBehaviour
                     }
                 }
                 // Add score
-                Utils.AddScore ((int)((1f) * GameConstants.AchievementSkills.Score_Mult));
+                Utils.AddScore ((int)(1f * GameConstants.AchievementSkills.Score_Mult));
                 SaveAndUpdateData ();
             }
         }
@@ -365,7 +365,7 @@ public class Player : MonoBehaviour
             // The replacement is named "TruckMan" but the flag set below blocks a second pickup
             // this run.
             GameObject newTruckMan = Instantiate(Resources.Load("Prefabs/TruckMan/Truckman2"),
-                                  collider.gameObject.transform.parent.gameObject.transform.parent) as GameObject;
+                                  collider.gameObject.transform.parent.parent) as GameObject;
             newTruckMan.name = "TruckMan";
             Destroy (collider.gameObject.transform.parent.gameObject);
 
@@ -390,7 +390,7 @@ public class Player : MonoBehaviour
             // The replacement keeps the trigger name, so the isScosserShowed flag is what stops
             // repeat pickups.
             GameObject newScosser = Instantiate(Resources.Load("Prefabs/Scosser/Scosser2"),
-                                                    collider.gameObject.transform.parent.transform) as GameObject;
+                                                    collider.gameObject.transform.parent) as GameObject;
             newScosser.name = "Scosser";
             Destroy (collider.gameObject);
 

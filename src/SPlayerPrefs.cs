@@ -19,8 +19,7 @@ public class SPlayerPrefs {
 			return defaultValue;
 		}
 		try {
-			string strPrefValue = decrypt(PlayerPrefs.GetString(md5(key)));
-			return strPrefValue;
+			return decrypt(PlayerPrefs.GetString(md5(key)));
 		} catch {
 			return defaultValue;
 		}
@@ -39,9 +38,7 @@ public class SPlayerPrefs {
 			return defaultValue;
 		}
 		try {
-			string strPrefValue = decrypt(PlayerPrefs.GetString(md5(key)));
-			int intPrefValue = int.Parse(strPrefValue);
-			return intPrefValue;
+			return int.Parse(decrypt(PlayerPrefs.GetString(md5(key))));
 		} catch {
 			return defaultValue;
 		}
@@ -60,9 +57,7 @@ public class SPlayerPrefs {
 			return defaultValue;
 		}
 		try {
-			string strPrefValue = decrypt(PlayerPrefs.GetString(md5(key)));
-			float floatPrefValue = float.Parse(strPrefValue, CultureInfo.InvariantCulture);
-			return floatPrefValue;
+			return float.Parse(decrypt(PlayerPrefs.GetString(md5(key))), CultureInfo.InvariantCulture);
 		} catch {
 			return defaultValue;
 		}

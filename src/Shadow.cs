@@ -16,8 +16,8 @@ public class Shadow : MonoBehaviour
 
     private void Start()
     {
-        base.transform.localPosition = new Vector3(x_Indent, isHorisontalShadow ? 0f : x_Indent, 0f);
-        sr = base.GetComponent<SpriteRenderer>();
+        transform.localPosition = new Vector3(x_Indent, isHorisontalShadow ? 0f : x_Indent, 0f);
+        sr = GetComponent<SpriteRenderer>();
         sr.color = new Color(0f, 0f, 0f, GameConstants.Weather.isShadowEnabled ? 0.4f : 0f);
     }
 
@@ -40,14 +40,14 @@ public class Shadow : MonoBehaviour
         // The shadow's x offset flips when the parent faces backwards (cos of yaw negative) and
         // the vertical offset flips with sin of yaw, keeping the shadow on the same screen side as
         // the parent turns.
-        if (Mathf.Cos(transform.parent.transform.eulerAngles.y * 0.017453292f) < 0f)
+        if (Mathf.Cos(transform.parent.eulerAngles.y * 0.017453292f) < 0f)
         {
             num2 = -1;
         }
-        if (Mathf.Sin(transform.parent.transform.eulerAngles.y * 0.017453292f) > 0f)
+        if (Mathf.Sin(transform.parent.eulerAngles.y * 0.017453292f) > 0f)
         {
             num3 = -1;
         }
-        base.transform.localPosition = new Vector3(x_Indent * num2, isHorisontalShadow ? 0f : (-x_Indent * num3), 0f);
+        transform.localPosition = new Vector3(x_Indent * num2, isHorisontalShadow ? 0f : (-x_Indent * num3), 0f);
     }
 }

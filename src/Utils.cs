@@ -162,7 +162,7 @@ static public class Utils
     {
         // The order count is incremented before it is saved, so the stored value is the passed
         // count plus one.
-        SaveLoadData.SaveOrderCountData(shopItem.ID, ordedCount = ordedCount + 1);
+        SaveLoadData.SaveOrderCountData(shopItem.ID, ordedCount + 1);
         if (shopItem.ID.Equals("com.quaravel.fentavo.lernhelmetskill"))
         {
             GameConstants.HelmetSlot += 1;
@@ -249,7 +249,7 @@ static public class Utils
     public static void SaveDataForStatistics(JsonClasses.ShopItem shopItem)
     {
         int boughtsCountFromPrefs = SPlayerPrefs.GetInt(shopItem.ID, 0);
-        SPlayerPrefs.SetInt(shopItem.ID, boughtsCountFromPrefs = boughtsCountFromPrefs + 1);
+        SPlayerPrefs.SetInt(shopItem.ID, boughtsCountFromPrefs + 1);
         SPlayerPrefs.Save();
     }
 
@@ -268,7 +268,7 @@ static public class Utils
 	{
 		// The returned object is the new popup instance; if the prefab has no PopupWindow
 		// component, it is shown uninitialized.
-		GameObject Res = (GameObject)GameObject.Instantiate (Resources.Load ("Prefabs/UI/PopupOkWindow")) as GameObject;
+		GameObject Res = (GameObject)GameObject.Instantiate (Resources.Load ("Prefabs/UI/PopupOkWindow"));
         PopupWindow popupwindow = Res.GetComponent<PopupWindow>();
         if (popupwindow != null)
         {
@@ -279,7 +279,7 @@ static public class Utils
 
     public static GameObject ShowPopupOkCancelWindow(string[] texts)
     {
-        GameObject Res = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/UI/PopupOkCancelWindow")) as GameObject;
+        GameObject Res = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/UI/PopupOkCancelWindow"));
         PopupWindow popupwindow = Res.GetComponent<PopupWindow>();
         if (popupwindow != null)
         {

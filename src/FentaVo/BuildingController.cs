@@ -814,8 +814,8 @@ namespace FentaVo
 		{
 			foreach (var p in possibilities)
 			{
-				if ((p.Floor_Min <= GameConstants.MaxGeneratedFloor &&
-					GameConstants.MaxGeneratedFloor <= p.Floor_Max))
+				if (p.Floor_Min <= GameConstants.MaxGeneratedFloor &&
+					GameConstants.MaxGeneratedFloor <= p.Floor_Max)
 				{
 					return p.Possibility;
 				}
@@ -828,8 +828,8 @@ namespace FentaVo
 		{
 			foreach (var p in possibilities)
 			{
-				if ((p.Floor_Min <= GameConstants.MaxGeneratedFloor &&
-					GameConstants.MaxGeneratedFloor <= p.Floor_Max))
+				if (p.Floor_Min <= GameConstants.MaxGeneratedFloor &&
+					GameConstants.MaxGeneratedFloor <= p.Floor_Max)
 				{
 					return p.Possibility;
 				}
@@ -841,8 +841,8 @@ namespace FentaVo
 		{
 			foreach (var p in possibilities)
 			{
-				if ((p.Floor_Min <= GameConstants.MaxGeneratedFloor &&
-					GameConstants.MaxGeneratedFloor <= p.Floor_Max))
+				if (p.Floor_Min <= GameConstants.MaxGeneratedFloor &&
+					GameConstants.MaxGeneratedFloor <= p.Floor_Max)
 				{
 					return p.Possibility;
 				}
@@ -854,12 +854,12 @@ namespace FentaVo
 		{
 			// Money_Mult is scaled by 10 and truncated to an integer before multiplying, then
 			// divided by 10 again. Example: Money 10 with Money_Mult 1.25 and MoneyMultiplier 2
-			// gives 10 * 12 * 2 / 10 = 24. Fractional shop multipliers are truncated.
-			int moneyValue = item.Money * (int)(GameConstants.AchievementSkills.Money_Mult*10) * (int)(GameConstants.Shop.MoneyMultiplier);
+			// gives 10 * 12 * 2 / 10 = 24.
+			int moneyValue = item.Money * (int)(GameConstants.AchievementSkills.Money_Mult*10) * GameConstants.Shop.MoneyMultiplier;
 			moneyValue /= 10;
 			if (GameConstants.isCrazyMoney)
 			{
-				moneyValue *= ((int)GameConstants.Shop.MoneyMultiplier2);
+				moneyValue *= GameConstants.Shop.MoneyMultiplier2;
 			}
 			foreach (var possibility in item.possibilities)
 			{
