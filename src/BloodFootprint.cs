@@ -21,7 +21,7 @@ public class BloodFootprint : MonoBehaviour
         float delta = Time.deltaTime * Utils.GetNewFloorPosition();
         transform.position += delta * Vector3.back;
         // Removed once past z = -4, behind the visible area.
-        if (transform.position.z < -4.0f)
+        if (transform.position.z < GameConstants.Game.UnityScreenMin)
         {
             Destroy(gameObject);
         }

@@ -18,7 +18,7 @@ public class BrokenScosser : MonoBehaviour
     {
         // Checked before the game-over test, so off-screen objects are removed even after game
         // over.
-        if (transform.position.z < -4.0f)
+        if (transform.position.z < GameConstants.Game.UnityScreenMin)
         {
             Destroy(gameObject);
         }

@@ -28,7 +28,7 @@ public class BrokenTits : MonoBehaviour
     void FixedUpdate()
     {
 
-        if (transform.position.z < -4.0f)
+        if (transform.position.z < GameConstants.Game.UnityScreenMin)
         {
             Destroy(gameObject);
         }

@@ -158,7 +158,7 @@ public class Challenge : MonoBehaviour {
 		for(int i=0; i<GameConstants.Challenges.ActiveChallenges.Count; ++i) {
 			completedPanels[i] = GameConstants.Challenges.ActiveChallenges[i].Completed;
 			if(GameConstants.Challenges.ActiveChallenges[i].Completed) {
-				Tween.MoveToX(panels[i], panelsMin, 1f, Tween.EaseType.BackIn, false);
+				Tween.MoveToX(panels[i], panelsMin, panelsTime, Tween.EaseType.BackIn, false);
 			}
 		}
 		yield return new WaitForSeconds(panelsTime);
@@ -168,7 +168,7 @@ public class Challenge : MonoBehaviour {
 				// Completed panels jump to the far right and slide in from there to the centre after
 				// leaving to the left.
 				panels[i].transform.localPosition = new Vector3(panelsMax, panels[i].transform.localPosition.y, 0);
-				Tween.MoveToX(panels[i], 0, 1f, Tween.EaseType.BackOut, false);
+				Tween.MoveToX(panels[i], 0, panelsTime, Tween.EaseType.BackOut, false);
 				GameConstants.Challenges.lastCompleted++;
 			}
 		}

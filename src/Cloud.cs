@@ -31,7 +31,7 @@ public class Cloud : MonoBehaviour {
 		transform.position = new Vector3(transform.position.x + deltaPoint, transform.position.y, transform.position.z - floorDelta);
 
 		// The cloud is destroyed once it falls behind z = -4 or drifts past x = ±2.1333334.
-		if (transform.position.z < -4.0f || transform.position.x > 2.1333334f || transform.position.x < -2.1333334f)
+		if (transform.position.z < GameConstants.Game.UnityScreenMin || transform.position.x > 2.1333334f || transform.position.x < -2.1333334f)
 		{
 			GameConstants.isCloudOnScreen = false;
 			Destroy(gameObject);

@@ -424,7 +424,7 @@ public class Enemy : MonoBehaviour
 	{
 		transform.position = transform.position + nextStep * enemyParam.Direction;
 		// Below z -4 the hazard is off screen.
-		if(transform.position.z < -4)
+		if(transform.position.z < GameConstants.Game.UnityScreenMin)
 		{
 			Destroy(gameObject);
             ChangeTutorialState();
@@ -437,7 +437,7 @@ public class Enemy : MonoBehaviour
         GameConstants.isHorisontalEnemyActive = true;
 		// Horizontal hazards leave at z below -4 or x past 1.6, clearing the flag that limits
 		// spawning.
-		if (transform.position.z < -4 || transform.position.x > 1.6f)
+		if (transform.position.z < GameConstants.Game.UnityScreenMin || transform.position.x > 1.6f)
 		{
             GameConstants.isHorisontalEnemyActive = false;
 			Destroy(gameObject);

@@ -10,7 +10,7 @@ public static class GameConstants
 	public static float SlowUpdateTime = 0.2f;
 	
 	public static int DefaultFloor = 8;
-	public static int MaxGeneratedFloor = 8;
+	public static int MaxGeneratedFloor = DefaultFloor;
 	public static int MaxFloor = 1;
 	public static int BestFloor = 1;
 	
@@ -485,7 +485,7 @@ public static class GameConstants
 	public static void ClearGameData (){
 		OneGameStatistics.Clear();
 		EnemyRules.Clear();
-		MaxGeneratedFloor				= 8;
+		MaxGeneratedFloor				= DefaultFloor;
 		MaxFloor						= 1;
 		FirstFloor						= 5;
 		TruckManFloor					= 30;
@@ -509,11 +509,6 @@ public static class GameConstants
 		GuardModeCount					= 0;
 		KatanaGenerated					= 0;
 		HelmetGenerated					= 0;
-		isCrazyMoney					= false;
-		CrazyMoneyTime					= 0;
-		isBonusesBox					= false;
-		isEnergy						= false;
-		EnergyTime						= 0;
 		Speed.ENERGY_SPEED				= 0;
 		isHorisontalEnemyActive			= false;
         isCloudOnScreen                 = false;

@@ -115,8 +115,8 @@ public class MainMenu : MonoBehaviour
 
             // Integer math scales the capture to the screen, e.g. a 1080x1920 screen gives
             // 1080*100/270 = 400 by 1920*75/480 = 300 pixels.
-            int w = Screen.width * 100 / 270;
-            int h = Screen.height * 75 / 480;
+            int w = Screen.width * 100 / GameConstants.Game.width;
+            int h = Screen.height * 75 / GameConstants.Game.height;
 
             RenderTexture rt_full = RenderTexture.GetTemporary(w, h, 24 /*depth*/, RenderTextureFormat.ARGB32);
             FullCamera.targetTexture = rt_full;
@@ -141,8 +141,8 @@ public class MainMenu : MonoBehaviour
 
             // The chunk capture uses a smaller region from the same room layout, e.g. 1080*79/270
             // = 316 by 1920*27/480 = 108 pixels.
-            w = Screen.width * 79 / 270;
-            h = Screen.height * 27 / 480;
+            w = Screen.width * 79 / GameConstants.Game.width;
+            h = Screen.height * 27 / GameConstants.Game.height;
 
             RenderTexture rt_chunk = RenderTexture.GetTemporary(w, h, 24 /*depth*/, RenderTextureFormat.ARGB32);
             ChunkCamera.targetTexture = rt_chunk;
@@ -173,8 +173,8 @@ public class MainMenu : MonoBehaviour
 
             RegenerateInterior(false);
 
-            int w = Screen.width * 100 / 270;
-            int h = Screen.height * 75 / 480;
+            int w = Screen.width * 100 / GameConstants.Game.width;
+            int h = Screen.height * 75 / GameConstants.Game.height;
 
             RenderTexture rt_full = RenderTexture.GetTemporary(w, h, 24 /*depth*/, RenderTextureFormat.ARGB32);
             FullCamera.targetTexture = rt_full;

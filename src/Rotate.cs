@@ -16,7 +16,7 @@ public class Rotate : MonoBehaviour
 	void FixedUpdate ()
     {
 		transform.Rotate(new Vector3(0, 0, Speed));
-		if (transform.position.z < -4)
+		if (transform.position.z < GameConstants.Game.UnityScreenMin)
 		{
 			Destroy(gameObject);
 		}

@@ -893,7 +893,7 @@ public class Tutorial : MonoBehaviour {
 	private void RegenerateInterior(GameObject window, bool isWindowOpened)
 	{
 		// Interiors scale inversely with screen width, so 540 px gives 0.5.
-		float thisScale = 270f / Screen.width;
+		float thisScale = (float)GameConstants.Game.width / Screen.width;
 
 		if (isWindowOpened)
 		{

@@ -57,13 +57,13 @@ namespace FentaVo
 		{
 			// Render target sizes are scaled from a 270x480 reference screen. RegenerateInterior
 			// scales sprites by 270 / Screen.width to match.
-			int width = Screen.width * 100 / 270;
-			int height = Screen.height * 75 / 480;
+			int width = Screen.width * 100 / GameConstants.Game.width;
+			int height = Screen.height * 75 / GameConstants.Game.height;
 			rt_full = RenderTexture.GetTemporary(width, height, 24, RenderTextureFormat.ARGB32);
 			FullCamera.targetTexture = rt_full;
 
-			width = Screen.width * 79 / 270;
-			height = Screen.height * 27 / 480;
+			width = Screen.width * 79 / GameConstants.Game.width;
+			height = Screen.height * 27 / GameConstants.Game.height;
 			rt_chunk = RenderTexture.GetTemporary(width, height, 24, RenderTextureFormat.ARGB32);
 			ChunkCamera.targetTexture = rt_chunk;
 		}
@@ -124,7 +124,7 @@ namespace FentaVo
 
 		private void RegenerateInterior(GameObject window, bool isWindowOpened)
 		{
-			float d = 270f / Screen.width;
+			float d = (float)GameConstants.Game.width / Screen.width;
 			if (isWindowOpened)
 			{
 				int index = Utils.RandomRange(0, GameConstants.Interior.interiorsOpen.Length);
@@ -371,13 +371,13 @@ namespace FentaVo
 			{
 				floor.transform.position += addPosition * Vector3.back;
 				//After floor is outside screen move it up and regenerate it
-				if (floor.transform.position.z < -4)
+				if (floor.transform.position.z < GameConstants.Game.UnityScreenMin)
 				{
 					// Wraps the floor fentavo while keeping how far it overshot the bottom
 					// edge, so spacing between floors stays constant. Example: a floor at z = -4.3
 					// lands at 4 - 0.3 = 3.7. This holds only while each floor moves less than the
 					// whole range in one frame.
-					floor.transform.position = new Vector3(0, 0, 4 - (-4 - floor.transform.position.z));
+					floor.transform.position = new Vector3(0, 0, GameConstants.Game.UnityScreenMax - (GameConstants.Game.UnityScreenMin - floor.transform.position.z));
 					// The floor's name becomes its new floor number. HideTruckMan and HideScosser
 					// compare against this name, so renaming it changes which floor they clean up.
 					floor.name = (++GameConstants.MaxGeneratedFloor).ToString();
