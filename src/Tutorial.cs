@@ -16,7 +16,7 @@ public class Tutorial : MonoBehaviour {
 	private SpriteRenderer sr;
 
 	private const float nextTime = 1.5f;
-	private float time = 0f;
+	private float progressTime = 0f;
 
 	public GameObject darkPanelLeft;
 	public GameObject darkPanelRight;
@@ -637,14 +637,14 @@ public class Tutorial : MonoBehaviour {
 		currentState = State.EnemyOn;
 	}
 
-	private void ShowPointerInLeft(bool inLeft)
+	private void ShowPointerInRight(bool inRight)
 	{
-		pointerLeft.SetActive(!inLeft);
-		pointLeft.SetActive(!inLeft);
-		fingerLeft.SetActive(!inLeft);
-		pointerRight.SetActive(inLeft);
-		pointRight.SetActive(inLeft);
-		fingerRight.SetActive(inLeft);
+		pointerLeft.SetActive(!inRight);
+		pointLeft.SetActive(!inRight);
+		fingerLeft.SetActive(!inRight);
+		pointerRight.SetActive(inRight);
+		pointRight.SetActive(inRight);
+		fingerRight.SetActive(inRight);
 	}
 
 	private void ShowDarkPanelInLeft(bool inLeft)
@@ -652,7 +652,7 @@ public class Tutorial : MonoBehaviour {
 		darkPanelLeft.SetActive(inLeft);
 		darkPanelRight.SetActive(!inLeft);
 
-		ShowPointerInLeft(inLeft);
+		ShowPointerInRight(inLeft);
 	}
 
 	private void HidePointers()
@@ -688,33 +688,33 @@ public class Tutorial : MonoBehaviour {
 
 	private void ChangeProgressBar()
 	{
-		// The bar animates only when time is non-zero. The field starts at 0, so as written it
-		// returns at once.
-		if (time == 0f || (currentState != State.ProgressOn && currentState != State.ProgressOff))
+		// The bar animates only when progressTime is non-zero. The field starts at 0, so as written
+		// it returns at once.
+		if (progressTime == 0f || (currentState != State.ProgressOn && currentState != State.ProgressOff))
 			return;
 
 		currentState = State.ProgressOff;
 
-		time -= Time.deltaTime;
+		progressTime -= Time.deltaTime;
 
-		if (time <= 0f)
+		if (progressTime <= 0f)
 		{
-			time = 0f;
+			progressTime = 0f;
 			currentState = State.EnemyOn;
 		}
 
 		// The value is the fraction of nextTime left: 1.2 of 1.5 gives 0.8, which is green, and
 		// 0.4 is yellow.
-		float heightValue = time / nextTime;
+		float fractionLeft = progressTime / nextTime;
 
-		if (heightValue >= 0.66f)
+		if (fractionLeft >= 0.66f)
 			sr.color = Color.green;
-		else if (heightValue >= 0.33f)
+		else if (fractionLeft >= 0.33f)
 			sr.color = Color.yellow;
 		else
 			sr.color = Color.red;
 
-		ProgressBar.transform.localScale = new Vector3(heightValue, 1f, 1f);
+		ProgressBar.transform.localScale = new Vector3(fractionLeft, 1f, 1f);
 
 	}
 

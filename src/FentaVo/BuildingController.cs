@@ -124,18 +124,18 @@ namespace FentaVo
 
 		private void RegenerateInterior(GameObject window, bool isWindowOpened)
 		{
-			float d = (float)GameConstants.Game.width / Screen.width;
+			float scale = (float)GameConstants.Game.width / Screen.width;
 			if (isWindowOpened)
 			{
 				int index = Utils.RandomRange(0, GameConstants.Interior.interiorsOpen.Length);
 				Transform t = window.transform.Find("Interior");
-				t.localScale = new Vector3(d, d, d);
+				t.localScale = new Vector3(scale, scale, scale);
 				t.gameObject.SetActive(true);
 				SpriteRenderer r = t.GetComponent<SpriteRenderer>();
 				if (r != null)
 					r.sprite = GameConstants.Interior.interiorsOpen[index];
 				t = window.transform.Find("InteriorChunk");
-				t.localScale = new Vector3(d, d, d);
+				t.localScale = new Vector3(scale, scale, scale);
 				t.gameObject.SetActive(true);
 				r = t.GetComponent<SpriteRenderer>();
 				if (r != null)
@@ -144,7 +144,7 @@ namespace FentaVo
 			else
 			{
 				Transform t = window.transform.Find("Interior");
-				t.localScale = new Vector3(d, d, d);
+				t.localScale = new Vector3(scale, scale, scale);
 				t.gameObject.SetActive(true);
 				SpriteRenderer r = t.GetComponent<SpriteRenderer>();
 				if (r != null)
@@ -256,7 +256,7 @@ namespace FentaVo
 			return false;
 		}
 
-		private void GetFloorDelta()
+		private void UpdateFloorDelta()
 		{
 			foreach (SkipFloor floor in enemyFloors.enemyFloors)
 			{
@@ -280,27 +280,27 @@ namespace FentaVo
 			HideAllChildObjects(rightWindow);
 			HideTruckMan(activeFloor);
 			HideScosser(activeFloor);
-			GetFloorDelta();
+			UpdateFloorDelta();
 			bool isTruckManFloor = IsTruckManFloor(activeFloor);
 			bool isScosserFloor = IsScosserFloor(activeFloor);
 			if (!isTruckManFloor && !isScosserFloor)
 			{
-				bool result = Utils.RandomBool();
-				bool isEnemyActivated = ActivateEnemy(result ? leftWindow : rightWindow);
+				bool isEnemyOnLeft = Utils.RandomBool();
+				bool isEnemyActivated = ActivateEnemy(isEnemyOnLeft ? leftWindow : rightWindow);
 				// At most one thing goes in each window. The window that received the enemy gets
 				// no item; the other window may still roll for one.
-				bool isItemActivated = isEnemyActivated && result ? false : ActivateItem(leftWindow);
-				bool isItemActivated2 = isEnemyActivated && !result ? false : ActivateItem(rightWindow);
+				bool isLeftItemActivated = isEnemyActivated && isEnemyOnLeft ? false : ActivateItem(leftWindow);
+				bool isRightItemActivated = isEnemyActivated && !isEnemyOnLeft ? false : ActivateItem(rightWindow);
 				
-				bool isLeftWindowOpened = (result && isEnemyActivated) || isItemActivated;
-				bool isRightWindowOpened = (!result && isEnemyActivated) || isItemActivated2;
+				bool isLeftWindowOpened = (isEnemyOnLeft && isEnemyActivated) || isLeftItemActivated;
+				bool isRightWindowOpened = (!isEnemyOnLeft && isEnemyActivated) || isRightItemActivated;
 
 				if (lastEnemy != null)
 				{
 					// A windowed enemy with ID "AC" keeps the window it was placed in, so that
 					// side is not regenerated. Both checks depend on lastEnemy being non-null, so
 					// no windows regenerate until some enemy has been picked.
-					if (!lastEnemy.ID.Equals("AC") || !isEnemyActivated || !result)
+					if (!lastEnemy.ID.Equals("AC") || !isEnemyActivated || !isEnemyOnLeft)
 					{
 						RegenerateWindow(leftWindow, isLeftWindowOpened);
 						RegenerateInterior(leftWindow, isLeftWindowOpened);
@@ -309,7 +309,7 @@ namespace FentaVo
 
 				if (lastEnemy != null)
 				{
-					if (!lastEnemy.ID.Equals("AC") || !isEnemyActivated || result)
+					if (!lastEnemy.ID.Equals("AC") || !isEnemyActivated || isEnemyOnLeft)
 					{
 						RegenerateWindow(rightWindow, isRightWindowOpened);
 						RegenerateInterior(rightWindow, isRightWindowOpened);
@@ -465,8 +465,8 @@ namespace FentaVo
 		private void ReadBonusesEnemysData()
 		{
 			//use resources file to load data
-			TextAsset wndEnemysJson = Resources.Load<TextAsset>("JsonData/BonusesEnemy");
-			bonusesEnemys = JsonUtility.FromJson<Enemys>(wndEnemysJson.text);
+			TextAsset bonusesEnemysJson = Resources.Load<TextAsset>("JsonData/BonusesEnemy");
+			bonusesEnemys = JsonUtility.FromJson<Enemys>(bonusesEnemysJson.text);
 			if (bonusesEnemys == null)
 				Utils.LOG_ERROR("BonusesEnemy data is empty");
 		}
@@ -524,7 +524,7 @@ namespace FentaVo
 					!(GameConstants.EnemyRules.ContainsKey(e.ID) ? GameConstants.EnemyRules[e.ID] : e.OnlyOneOnScreen)))
 				{
 					GameConstants.BonusesEnemyCount--;
-					bool bonusesEnemy;
+					bool isFloorReached;
 					// Rerolls until the picked bonus enemy is allowed at this height and its ID is
 					// in EnemyRules with a false value. An ID seen for the first time is only
 					// registered, and the loop rolls again.
@@ -532,8 +532,8 @@ namespace FentaVo
 					{
 						int index = Utils.RandomRange(0, bonusesEnemys.enemysList.Length);
 						lastEnemy = bonusesEnemys.enemysList[index];
-						bonusesEnemy = lastEnemy.MinFloor + GameConstants.FirstFloor <= GameConstants.MaxGeneratedFloor;
-						if (bonusesEnemy)
+						isFloorReached = lastEnemy.MinFloor + GameConstants.FirstFloor <= GameConstants.MaxGeneratedFloor;
+						if (isFloorReached)
 						{
 							if (!GameConstants.EnemyRules.ContainsKey(lastEnemy.ID))
 							{
@@ -558,7 +558,7 @@ namespace FentaVo
 				}
 				else
 				{
-					bool windowedEnemy;
+					bool isFloorReached;
 					// Same reroll as above, except that an ID seen for the first time is accepted
 					// right away. An entry whose MinFloor is above the current floor is rerolled,
 					// so a list with only such entries never exits this loop.
@@ -570,8 +570,8 @@ namespace FentaVo
 							return false;
 						}
 						lastEnemy = windowedEnemys.enemysList[index];
-						windowedEnemy = lastEnemy.MinFloor + GameConstants.FirstFloor <= GameConstants.MaxGeneratedFloor;
-						if (windowedEnemy)
+						isFloorReached = lastEnemy.MinFloor + GameConstants.FirstFloor <= GameConstants.MaxGeneratedFloor;
+						if (isFloorReached)
 						{
 							if (!GameConstants.EnemyRules.ContainsKey(lastEnemy.ID))
 							{
@@ -622,9 +622,9 @@ namespace FentaVo
 					// PrefabPath1 and sets the double flag; the next spawn uses PrefabPath and
 					// clears it. The next gap is taken from the enemy's own FloorDeltaMin and
 					// FloorDeltaMax.
-					string s = isDoubleEnemy?lastEnemy.PrefabPath:lastEnemy.PrefabPath1;
-					monster = (GameObject)Instantiate(Resources.Load(s), tEnemy);
-					monster.name = s;
+					string prefabPath = isDoubleEnemy?lastEnemy.PrefabPath:lastEnemy.PrefabPath1;
+					monster = (GameObject)Instantiate(Resources.Load(prefabPath), tEnemy);
+					monster.name = prefabPath;
 					SpawnObject spawnObject = monster.GetComponent<SpawnObject>();
 					if (spawnObject != null)
 						spawnObject.CreateSpawnObject(lastEnemy, monster);
@@ -706,13 +706,13 @@ namespace FentaVo
 			//create enemy game object
 			if (windowedItems.itemsList[index].ID.Equals("Money"))
 			{
-				Item = (GameObject)Instantiate(Resources.Load(GetMoneyPrefab(windowedItems.itemsList[index])), tEnemy);
+				itemObject = (GameObject)Instantiate(Resources.Load(GetMoneyPrefab(windowedItems.itemsList[index])), tEnemy);
 			}
 			else
 			{
-				Item = (GameObject)Instantiate(Resources.Load(windowedItems.itemsList[index].PrefabPath), tEnemy);
+				itemObject = (GameObject)Instantiate(Resources.Load(windowedItems.itemsList[index].PrefabPath), tEnemy);
 			}
-			Item.GetComponent<FentaVo.Item>().Initialize(windowedItems.itemsList[index]);
+			itemObject.GetComponent<FentaVo.Item>().Initialize(windowedItems.itemsList[index]);
 			return true;
 		}
 
@@ -808,7 +808,7 @@ namespace FentaVo
 			return -1;
 		}
 
-		private GameObject Item;
+		private GameObject itemObject;
 
 		private float GetMoneyPossibility(Possibilities[] possibilities)
 		{
