@@ -7,7 +7,7 @@ using UnityEngine;
 public class AchievementEffect : MonoBehaviour
 {
     private GameObject finish;
-    private const float step = 1000;
+    private const float speed = 1000;
 
     private float scaleUpTime = 1;
     private float scaleDownTime = 1;
@@ -22,9 +22,8 @@ public class AchievementEffect : MonoBehaviour
 
     void MoveToFinish()
     {
-        // Local step shadows the constant: 1000 units per second times frame time, so at 60 fps
-        // about 16.7 units per frame.
-        var step = AchievementEffect.step * Time.deltaTime;
+        // 1000 units per second times frame time, so at 60 fps about 16.7 units per frame.
+        var step = speed * Time.deltaTime;
         transform.position = Vector3.MoveTowards(transform.position, finish.transform.position, step);
         // MoveTowards lands exactly on the target once the remaining distance is under one step,
         // so exact equality is reached.

@@ -82,7 +82,7 @@ public class Challenge : MonoBehaviour {
 		SetRewardData(GameConstants.Challenges.lastLevel-1);
 	}
 
-	void GetNewLevelAndAwardIt(out int newLewel, out int completed) {
+	void GetPlayerLevel(out int newLewel, out int completed) {
 		ChallengeUtils.GetPlayerLevel(out newLewel, out completed);
 	}
 
@@ -213,9 +213,9 @@ public class Challenge : MonoBehaviour {
 		SetChallengeData();
 	}
 
-	void SetRewardData(int level) {
-		alienBlood.text = ((AlienBloodRewardStart + AlienBloodRewardIncrease * level) * GameConstants.Shop.AlienBloodMultiplier).ToString();
-		Money.text = ((MoneyRewardStart + MoneyRewardIncrease * level) * GameConstants.Shop.MoneyMultiplier).ToString();
+	void SetRewardData(int rewardIndex) {
+		alienBlood.text = ((AlienBloodRewardStart + AlienBloodRewardIncrease * rewardIndex) * GameConstants.Shop.AlienBloodMultiplier).ToString();
+		Money.text = ((MoneyRewardStart + MoneyRewardIncrease * rewardIndex) * GameConstants.Shop.MoneyMultiplier).ToString();
 	}
 
 	public void ClosePopupWindow() {

@@ -24,13 +24,13 @@ public class ChallengeButton : MonoBehaviour {
 	}
 
 	void SlowUpdate() {
-		int challengeCount = 0;
+		int completedCount = 0;
 		for(int i = 0; i < GameConstants.Challenges.ActiveChallenges.Count; ++i) {
 			if(GameConstants.Challenges.ActiveChallenges[i].Completed) {
-				challengeCount++;
+				completedCount++;
 			}
 		}
-		ChalengeRBItem.SetActive(challengeCount > 0);
-		ChalengeRBCount.text = challengeCount.ToString();
+		ChalengeRBItem.SetActive(completedCount > 0);
+		ChalengeRBCount.text = completedCount.ToString();
 	}
 }

@@ -16,10 +16,10 @@ public class CheatItem : MonoBehaviour {
 		ID = text;
 	}
 	
-	void SetInt(ref int i) {
+	void SetInt(ref int counter) {
 		// Text that does not parse as an int leaves the counter unchanged.
 		try {
-			i = int.Parse(Count.text);
+			counter = int.Parse(Count.text);
 		}
 		catch {}
 	}

@@ -8,7 +8,7 @@ public class CoinEffect : MonoBehaviour
     private Animator animator;
     private GameObject finish;
 
-	private const float step = 1000;
+	private const float speed = 1000;
 
 	// Use this for initialization
 	void Start ()
@@ -31,7 +31,7 @@ public class CoinEffect : MonoBehaviour
 
     void MoveToFinish()
     {
-        var step = CoinEffect.step * Time.deltaTime;
+        var step = speed * Time.deltaTime;
         transform.position = Vector3.MoveTowards(transform.position, finish.transform.position, step);
         // Arrival is checked on truncated x and y, so z is ignored and any point within the same
         // whole unit counts as arrived.

@@ -10,7 +10,7 @@ public class DailyGifts : MonoBehaviour {
 	public GameObject Clock;
 	public Text timeText;
 	public GameObject giftWindow;
-	int newTime = 0;
+	int minutesLeft = 0;
 	public const float UpdateTimeConst = 6.0f;
 	float UpdateTime = 0.0f;
 
@@ -32,10 +32,10 @@ public class DailyGifts : MonoBehaviour {
 	}
 
 	void ShowTime () {
-		// Time left is in seconds, e.g. 125 shows as 02:05.
-		int min = newTime / 60;
-		int sec = newTime - min * 60;
-		timeText.text = string.Format("{0:D2}:{1:D2}", min, sec);
+		// Time left is in minutes, e.g. 125 shows as 02:05 (hours:minutes).
+		int hours = minutesLeft / 60;
+		int minutes = minutesLeft - hours * 60;
+		timeText.text = string.Format("{0:D2}:{1:D2}", hours, minutes);
 	}
 
 	public void OnBoxclick() {
@@ -63,9 +63,9 @@ public class DailyGifts : MonoBehaviour {
 	}
 	
 	void UpdateState() {
-		newTime = FentaVo.SaveLoadData.GetDayGift();
+		minutesLeft = FentaVo.SaveLoadData.GetDayGift();
 		// Zero time left means the gift can be claimed.
-		if (newTime == 0) {
+		if (minutesLeft == 0) {
 			ShowBox(true);
 		}
 		else {

@@ -34,9 +34,9 @@ public class DeadUI : MonoBehaviour {
 	int ABPriceIncrement = 50; //by each revival
 	int[] ABBonusPrice = new int[] { 10, 20, 30, 50, 70, 100, 130, 170, 200 }; //ab bonus price by revival
 	int ABBonusPriceIncrement = 100; //by each revival
-	int Katana = 5; //katanas to revival
-	int Helmet = 5; //helmets to revival
-	int Energy = 1; //energy to revival
+	int KatanaRefill = 5; //katanas to revival
+	int HelmetRefill = 5; //helmets to revival
+	int EnergyRefill = 1; //energy to revival
 
 	JsonClasses.Deads deadsList;
 	JsonClasses.DeadParams deadParams = new JsonClasses.DeadParams();
@@ -130,75 +130,75 @@ public class DeadUI : MonoBehaviour {
 	}
 
 	int GetRevivalABPrice () {
-		int AB = 0;
+		int price = 0;
 		if (ABPrice.Length > GameConstants.RevivalCount) {
-			AB = ABPrice[GameConstants.RevivalCount];
+			price = ABPrice[GameConstants.RevivalCount];
 		}
 		else {
 			// Past the table each revival adds the increment: with RevivalCount 10, the price is
 			// 100 + 50*2 = 200.
-			AB = ABPrice[ABPrice.Length-1] + ABPriceIncrement * (GameConstants.RevivalCount-ABPrice.Length+1);
+			price = ABPrice[ABPrice.Length-1] + ABPriceIncrement * (GameConstants.RevivalCount-ABPrice.Length+1);
 		}
-		revivalABText.text = AB.ToString();
-		return AB;
+		revivalABText.text = price.ToString();
+		return price;
 	}
 	
 	int GetRevivalABBonusPrice () {
-		int AB = 0;
+		int price = 0;
 		if (ABBonusPrice.Length > GameConstants.RevivalCount) {
-			AB = ABBonusPrice[GameConstants.RevivalCount];
+			price = ABBonusPrice[GameConstants.RevivalCount];
 		}
 		else {
-			AB = ABBonusPrice[ABBonusPrice.Length-1] + ABBonusPriceIncrement * (GameConstants.RevivalCount-ABBonusPrice.Length+1);
+			price = ABBonusPrice[ABBonusPrice.Length-1] + ABBonusPriceIncrement * (GameConstants.RevivalCount-ABBonusPrice.Length+1);
 		}
-		revivalBonusABText.text = AB.ToString();
-		return AB;
+		revivalBonusABText.text = price.ToString();
+		return price;
 	}
 
 	void BonusButtonCheck () {
-		bool view = false, active = false;
+		bool anyItemEnabled = false, anySlotFree = false;
 		if (GameConstants.isKatanaEnabled) {
-			view = true;
-			// Refill amount is the free slot count, capped at Katana, Helmet or Energy; the bonus
-			// button is shown only if some slot has room.
-			int testVal = GameConstants.KatanaSlot + GameConstants.AchievementSkills.Katana_Slot_Inc - GameConstants.Katana;
-			if (testVal > 0) {
-				active = true;
+			anyItemEnabled = true;
+			// Refill amount is the free slot count, capped at KatanaRefill, HelmetRefill or
+			// EnergyRefill; the bonus button is shown only if some slot has room.
+			int freeSlots = GameConstants.KatanaSlot + GameConstants.AchievementSkills.Katana_Slot_Inc - GameConstants.Katana;
+			if (freeSlots > 0) {
+				anySlotFree = true;
 			}
-			revivalBonusKatanaText.transform.parent.gameObject.SetActive(testVal > 0);
-			revivalBonusKatanaText.text = (testVal > Katana ? Katana : testVal).ToString();
+			revivalBonusKatanaText.transform.parent.gameObject.SetActive(freeSlots > 0);
+			revivalBonusKatanaText.text = (freeSlots > KatanaRefill ? KatanaRefill : freeSlots).ToString();
 		}
 		else {
 			revivalBonusKatanaText.text = "0";
 			revivalBonusKatanaText.transform.parent.gameObject.SetActive(false);
 		}
 		if (GameConstants.isHelmetEnabled) {
-			view = true;
-			int testVal = GameConstants.HelmetSlot + GameConstants.AchievementSkills.Helmet_Slot_Inc - GameConstants.Helmet;
-			if (testVal > 0) {
-				active = true;
+			anyItemEnabled = true;
+			int freeSlots = GameConstants.HelmetSlot + GameConstants.AchievementSkills.Helmet_Slot_Inc - GameConstants.Helmet;
+			if (freeSlots > 0) {
+				anySlotFree = true;
 			}
-			revivalBonusHelmetText.transform.parent.gameObject.SetActive(testVal > 0);
-			revivalBonusHelmetText.text = (testVal > Helmet ? Helmet : testVal).ToString();
+			revivalBonusHelmetText.transform.parent.gameObject.SetActive(freeSlots > 0);
+			revivalBonusHelmetText.text = (freeSlots > HelmetRefill ? HelmetRefill : freeSlots).ToString();
 		}
 		else {
 			revivalBonusHelmetText.text = "0";
 			revivalBonusHelmetText.transform.parent.gameObject.SetActive(false);
 		}
 		if (GameConstants.isEnergyEnabled) {
-			view = true;
-			int testVal = GameConstants.EnergySlot - GameConstants.Energy;
-			if (testVal > 0) {
-				active = true;
+			anyItemEnabled = true;
+			int freeSlots = GameConstants.EnergySlot - GameConstants.Energy;
+			if (freeSlots > 0) {
+				anySlotFree = true;
 			}
-			revivalBonusEnergyText.transform.parent.gameObject.SetActive(testVal > 0);
-			revivalBonusEnergyText.text = (testVal > Energy ? Energy : testVal).ToString();
+			revivalBonusEnergyText.transform.parent.gameObject.SetActive(freeSlots > 0);
+			revivalBonusEnergyText.text = (freeSlots > EnergyRefill ? EnergyRefill : freeSlots).ToString();
 		}
 		else {
 			revivalBonusEnergyText.text = "0";
 			revivalBonusEnergyText.transform.parent.gameObject.SetActive(false);
 		}
-		revivalBonus.gameObject.SetActive(view && active);
+		revivalBonus.gameObject.SetActive(anyItemEnabled && anySlotFree);
 	}
 	
 	public void GameOver() {

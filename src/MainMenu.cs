@@ -14,7 +14,7 @@ public class MainMenu : MonoBehaviour
     public GameObject MainMenuScreen;
     public Slider LoadingSlider;
 
-    private float startLoadingTime;
+    private float loadingTime;
     private int TextureCntr;
 
     public Camera FullCamera;
@@ -37,7 +37,7 @@ public class MainMenu : MonoBehaviour
     public GameObject NickNameWindow;
     public GameObject StartTutorialWindow;
 
-    int size = 30;
+    int interiorCount = 30;
 
     private Players Players;
 
@@ -70,25 +70,26 @@ public class MainMenu : MonoBehaviour
         UpdateData();
     }
 
-    private void UpdateText()
+    private void UpdateLoadingBar()
     {
-        startLoadingTime += Time.deltaTime;
+        loadingTime += Time.deltaTime;
 
         LoadingSlider.minValue = 0f;
-        // Three captures per picture: size open full shots plus size open chunk shots plus size
-        // closed shots, so TextureCntr ends at size*3 and the bar is full with the last capture.
-        LoadingSlider.maxValue = size * 3;
+        // Three captures per picture: interiorCount open full shots plus interiorCount open chunk
+        // shots plus interiorCount closed shots, so TextureCntr ends at interiorCount*3 and the bar
+        // is full with the last capture.
+        LoadingSlider.maxValue = interiorCount * 3;
         LoadingSlider.value = TextureCntr;
     }
 
     /// <summary>
-    /// Runs once per app launch and fills the static GameConstants.Interior sprite arrays, size
-    /// entries each, with randomized room renders taken from regenerateWindow.
+    /// Runs once per app launch and fills the static GameConstants.Interior sprite arrays,
+    /// interiorCount entries each, with randomized room renders taken from regenerateWindow.
     /// </summary>
     private IEnumerator GenerateInteriorTextures()
     {
         ReadWindowItemsData();
-        startLoadingTime = 0f;
+        loadingTime = 0f;
         LoadingScreen.SetActive(true);
         regenerateWindow.SetActive(true);
         MainMenuScreen.SetActive(false);
@@ -96,13 +97,13 @@ public class MainMenu : MonoBehaviour
         // Yield on a new frame to make sure it switches on screen.
         yield return null;
 
-        // Arrays are sized by size and indexed by the loop counter; changing size changes both the
-        // picture count and the progress bar range.
-        GameConstants.Interior.interiorsOpen = new Sprite[size];
-        GameConstants.Interior.interiorsOpen_Chunk = new Sprite[size];
-        GameConstants.Interior.interiorsClosed = new Sprite[size];
+        // Arrays are sized by interiorCount and indexed by the loop counter; changing interiorCount
+        // changes both the picture count and the progress bar range.
+        GameConstants.Interior.interiorsOpen = new Sprite[interiorCount];
+        GameConstants.Interior.interiorsOpen_Chunk = new Sprite[interiorCount];
+        GameConstants.Interior.interiorsClosed = new Sprite[interiorCount];
 
-        for (int i = 0; i < size; i++)
+        for (int i = 0; i < interiorCount; i++)
         {
             //hide all. no need to delay for smooth visual.
             HideAllChildObjects(regenerateWindow);
@@ -134,7 +135,7 @@ public class MainMenu : MonoBehaviour
             GameConstants.Interior.interiorsOpen[i] = Sprite.Create(texture_full, new Rect(0.0f, 0.0f, texture_full.width, texture_full.height), new Vector2(0.5f, 0.5f));
 
             TextureCntr++;
-            UpdateText();
+            UpdateLoadingBar();
 
             // Yield on a new frame to make sure it switches on screen.
             yield return null;
@@ -158,12 +159,12 @@ public class MainMenu : MonoBehaviour
             GameConstants.Interior.interiorsOpen_Chunk[i] = Sprite.Create(texture_chunk, new Rect(0.0f, 0.0f, texture_chunk.width, texture_chunk.height), new Vector2(0.5f, 0.5f));
 
             TextureCntr++;
-            UpdateText();
+            UpdateLoadingBar();
         }
 
         // The closed-window pass yields before hiding, so the last open capture has finished
         // before the scene changes.
-        for (int i = 0; i < size; i++)
+        for (int i = 0; i < interiorCount; i++)
         {
             // Yield on a new frame to make sure it switches off screen.
             yield return null;
@@ -190,7 +191,7 @@ public class MainMenu : MonoBehaviour
             GameConstants.Interior.interiorsClosed[i] = Sprite.Create(texture_full, new Rect(0.0f, 0.0f, texture_full.width, texture_full.height), new Vector2(0.5f, 0.5f));
 
             TextureCntr++;
-            UpdateText();
+            UpdateLoadingBar();
         }
 
         LoadingScreen.SetActive(false);
@@ -271,28 +272,28 @@ public class MainMenu : MonoBehaviour
     {
         if (string.IsNullOrEmpty(Path))
             return;
-        Transform img = Parent.transform.Find(Path);
+        Transform item = Parent.transform.Find(Path);
 
-        if (img != null)
+        if (item != null)
         {
             //set color if SetColor is true and dice shows us to set color on this element 
             if (SetColor && Utils.RandomBool())
             {
-                SpriteRenderer spr = img.gameObject.GetComponent<SpriteRenderer>();
+                SpriteRenderer spr = item.gameObject.GetComponent<SpriteRenderer>();
                 if(spr != null)
                     spr.color = Color.HSVToRGB(Utils.RandomRange(0f, 1f), Utils.RandomRange(30f / 255f, 60f / 255f), Utils.RandomRange(80f / 255f, 160f / 255f));
             }
 
-            img.gameObject.SetActive(true);
+            item.gameObject.SetActive(true);
             //for lamp light(parent)
-            img.parent.gameObject.SetActive(true);
+            item.parent.gameObject.SetActive(true);
             //for all lamp, room, window(parent)
-            img.parent.parent.gameObject.SetActive(true);
+            item.parent.parent.gameObject.SetActive(true);
 
             //To activate "Enemy" and "Crew" children
-            for (int i = 0; i < img.childCount; i++)
+            for (int i = 0; i < item.childCount; i++)
             {
-                img.GetChild(i).gameObject.SetActive(true);
+                item.GetChild(i).gameObject.SetActive(true);
             }
 
             //we need to return color to the parent original color

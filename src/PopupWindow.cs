@@ -6,7 +6,7 @@ public class PopupWindow : MonoBehaviour
 {
 	public Text text;
 	private string[] messages;
-	private int cntr;
+	private int messageIndex;
 
 	public void Initialize(string message)
 	{
@@ -29,15 +29,15 @@ public class PopupWindow : MonoBehaviour
 			Destroy (gameObject);
 		} 
 		else {
-			cntr++;
+			messageIndex++;
 			// After the last message, SecondInitialize runs; the single-message form never calls
 			// it.
-			if(cntr >= messages.Length){
+			if(messageIndex >= messages.Length){
 				Destroy (gameObject);
 				InitializeTTT.Instance.SecondInitialize();
 			}
 			else{
-				text.text = messages[cntr];
+				text.text = messages[messageIndex];
 			}
 		}
 	}
