@@ -26,9 +26,9 @@ public class AC : MonoBehaviour
         // Before Initialize is called, or with no Blood list, hits change nothing.
         if(enemyParam != null && enemyParam.Blood != null)
         {
-            foreach (var damage in enemyParam.Blood)
+            foreach (var blood in enemyParam.Blood)
             {
-                if (collider.gameObject.name.Equals(damage.ID))
+                if (collider.gameObject.name.Equals(blood.ID))
                 {
                     SetFanBlood();
                 }

@@ -16,7 +16,7 @@ public class BrokenTits : MonoBehaviour
     private float TimeBetweenFootprint = 0.06f;
 
     private bool StopBlood;
-    private bool AlienBlood;
+    private bool isAlienBloodDropped;
 
     void Start()
     {
@@ -54,9 +54,9 @@ public class BrokenTits : MonoBehaviour
         }
 
         // The flag makes the item drop only once, even if frame 19 lasts several physics steps.
-        if (sr.sprite.name.Equals("BrockenTits_19") && !AlienBlood)
+        if (sr.sprite.name.Equals("BrockenTits_19") && !isAlienBloodDropped)
         {
-            AlienBlood = true;
+            isAlienBloodDropped = true;
             // Parented three levels up so the item is not destroyed with this object.
             GameObject itemObj = Instantiate(Resources.Load("Prefabs/Items/AlienBlood"), gameObject.transform.parent.parent.parent) as GameObject;
             itemObj.name = "AlienBlood";

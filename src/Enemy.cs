@@ -260,21 +260,21 @@ public class Enemy : MonoBehaviour
     /// </summary>
     private void EnemyAchievments()
     {
-        bool isActive = false;
+        bool startsCut = false;
         if (enemyParam.ID.Equals("Man"))
         {
             GameConstants.OneGameStatistics.ManCntr++;
-            isActive = true;
+            startsCut = true;
         }
         if (enemyParam.ID.Equals("Tits"))
         {
             GameConstants.OneGameStatistics.TitsCntr++;
-            isActive = true;
+            startsCut = true;
         }
         if (enemyParam.ID.Equals("Cat"))
         {
             GameConstants.OneGameStatistics.CatCntr++;
-            isActive = true;
+            startsCut = true;
         }
         if (enemyParam.ID.Equals("Brick"))
         {
@@ -291,7 +291,7 @@ public class Enemy : MonoBehaviour
 
         // Only Man, Tits and Cat trigger the player's cut animation, and not while guard falling
         // mode is on.
-        if (isActive && !GameConstants.isGodModeFalling)
+        if (startsCut && !GameConstants.isGodModeFalling)
         {
             Player.Instance.StartCut();
         }

@@ -237,16 +237,16 @@ public class EnemyManager : MonoBehaviour
     /// Spawns a chosen hazard at a chosen spawn parent; a non-zero Speed changes the shared param
     /// for every later spawn of it.
     /// </summary>
-    public void CreateEnemy(int ID, int Right, float Speed = 0)
+    public void CreateEnemy(int index, int parentIndex, float Speed = 0)
     {
-        EnemyParam enemy = fallingEnemys.enemysList[ID];
+        EnemyParam enemy = fallingEnemys.enemysList[index];
 
         if(Speed != 0)
         {
             enemy.Speed = Speed;
         }
 
-        GameObject parenVertical = parentsVertical[Right];
+        GameObject parenVertical = parentsVertical[parentIndex];
         GameObject go = Instantiate(Resources.Load(enemy.PrefabPath), parenVertical.transform) as GameObject;
         go.name = enemy.ID;
         Enemy e = go.GetComponent<Enemy>();

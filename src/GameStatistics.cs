@@ -21,11 +21,11 @@ public static class GameStatistics
             // An empty stored device key is the only first-run test here, and it must be read
             // before GetAppUIID below creates and saves a key, or every launch would look like a
             // later one.
-            string mUUID = SPlayerPrefs.GetString("AppUIID", string.Empty);
+            string savedUUID = SPlayerPrefs.GetString("AppUIID", string.Empty);
 
             // On first run the device fields and Language are filled; later runs keep the
             // defaults of a new StartAppStats.
-            if (string.IsNullOrEmpty(mUUID)) //first run
+            if (string.IsNullOrEmpty(savedUUID)) //first run
             {
                 stats.DeviceName = GetDeviceName();
                 stats.AppVersion = GetAppVersion();
@@ -298,9 +298,9 @@ public static class GameStatistics
     {
         try
         {
-            AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-            GameConstants.InstallReferrer = ca.Call<string>("GetReffererId");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            GameConstants.InstallReferrer = currentActivity.Call<string>("GetReffererId");
         }
         catch
         {

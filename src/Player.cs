@@ -356,7 +356,7 @@ public class Player : MonoBehaviour
                 }
                 // Add score
                 Utils.AddScore ((int)(1f * GameConstants.AchievementSkills.Score_Mult));
-                SaveAndUpdateData ();
+                UpdateUI ();
             }
         }
 
@@ -380,7 +380,7 @@ public class Player : MonoBehaviour
             GameConstants.KatanaSlot++;
             GameConstants.Statistics.KatanasCntr++;
             GameConstants.OneGameStatistics.KatanasCntr++;
-            SaveAndUpdateData ();
+            UpdateUI ();
 
             ChallengeUtils.CheckChallenge (JsonClasses.Challenge.ACTION.Collect, "Katana", 1, true);
         }
@@ -405,14 +405,14 @@ public class Player : MonoBehaviour
             GameConstants.HelmetSlot++;
             GameConstants.Statistics.HelmetCntr++;
             GameConstants.OneGameStatistics.HelmetCntr++;
-            SaveAndUpdateData ();
+            UpdateUI ();
             
             ChallengeUtils.CheckChallenge (JsonClasses.Challenge.ACTION.Collect, "Helmet", 1, true);
         }
     }
 
-    // Save data and update state for user interface elements
-    void SaveAndUpdateData()
+    // Update state for user interface elements
+    void UpdateUI()
     {
         // Update interface
         if (GameUI.Instance != null) {

@@ -32,22 +32,22 @@ public class Shadow : MonoBehaviour
             
             // A full fade takes TimeToChange * 2.55 seconds' worth of steps per unit alpha, so
             // reaching about 0.39 takes roughly TimeToChange seconds.
-            float num = (isShadowEnabled ? 1 : -1) * (Time.deltaTime / GameConstants.Weather.TimeToChange) / 2.55f;
-            sr.color = new Color(0f, 0f, 0f, sr.color.a + num);
+            float alphaStep = (isShadowEnabled ? 1 : -1) * (Time.deltaTime / GameConstants.Weather.TimeToChange) / 2.55f;
+            sr.color = new Color(0f, 0f, 0f, sr.color.a + alphaStep);
         }
-        int num2 = 1;
-        int num3 = 1;
+        int xSign = 1;
+        int ySign = 1;
         // The shadow's x offset flips when the parent faces backwards (cos of yaw negative) and
         // the vertical offset flips with sin of yaw, keeping the shadow on the same screen side as
         // the parent turns.
         if (Mathf.Cos(transform.parent.eulerAngles.y * 0.017453292f) < 0f)
         {
-            num2 = -1;
+            xSign = -1;
         }
         if (Mathf.Sin(transform.parent.eulerAngles.y * 0.017453292f) > 0f)
         {
-            num3 = -1;
+            ySign = -1;
         }
-        transform.localPosition = new Vector3(x_Indent * num2, isHorisontalShadow ? 0f : (-x_Indent * num3), 0f);
+        transform.localPosition = new Vector3(x_Indent * xSign, isHorisontalShadow ? 0f : (-x_Indent * ySign), 0f);
     }
 }

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ShopItem : MonoBehaviour {
 
-    private int MoneyMultiplier = 1;
+    private int levelMultiplier = 1;
 
     // переменные элементов префаба
     public Image image;
@@ -71,18 +71,18 @@ public class ShopItem : MonoBehaviour {
                     {
                         BuyButtonPrice.text = shopItem.shopItemLevel[i].Price.ToString();
                         Price = shopItem.shopItemLevel[i].Price;
-                        MoneyMultiplier = shopItem.shopItemLevel[i].Multiplier;
+                        levelMultiplier = shopItem.shopItemLevel[i].Multiplier;
                         // Names containing a format placeholder get the base time and the boosted
                         // time. For example, Time 10 with multiplier 5 gives 10 and 15. Other
                         // names show the multiplier as "xN" instead.
                         if (LocalizationManager.GetLocalizedValue(shopItem.Name).Contains("{"))
                         {
-                            description.text = string.Format(LocalizationManager.GetLocalizedValue(shopItem.Name), shopItem.Time, shopItem.Time+MoneyMultiplier);
+                            description.text = string.Format(LocalizationManager.GetLocalizedValue(shopItem.Name), shopItem.Time, shopItem.Time+levelMultiplier);
                         }
                         else
                         {
                             if (shopItem.shopItemLevel[i].Multiplier > 0)
-                                Count.text = "x"+MoneyMultiplier;
+                                Count.text = "x"+levelMultiplier;
                         }
                         // The next level stays locked until the player's last reached challenge
                         // level is at least that level's Level value.
@@ -170,17 +170,17 @@ public class ShopItem : MonoBehaviour {
                 return;
             }
             // true means the player cannot afford the item in its currency.
-            bool blood = false;
+            bool cannotAfford = false;
             switch (shopItem.Buy_Type)
             {
                 case JsonClasses.ShopItem.BUY_TYPE.AB:
-                    blood = shopItem.Price > 0 ? GameConstants.AlienBlood < shopItem.Price : GameConstants.AlienBlood < Price;
+                    cannotAfford = shopItem.Price > 0 ? GameConstants.AlienBlood < shopItem.Price : GameConstants.AlienBlood < Price;
                     break;                    
                 case JsonClasses.ShopItem.BUY_TYPE.Coin:
-                    blood = shopItem.Price > 0 ? GameConstants.Money < shopItem.Price : GameConstants.Money < Price;
+                    cannotAfford = shopItem.Price > 0 ? GameConstants.Money < shopItem.Price : GameConstants.Money < Price;
                     break;
             }
-            if (blood)
+            if (cannotAfford)
             {
                 InitializeTTT.Instance.PlayDefaultButtonSound();
                 Utils.ShowPopupOkWindow(LocalizationManager.GetLocalizedValue(shopItem.ErrorMoneyText));
@@ -190,7 +190,7 @@ public class ShopItem : MonoBehaviour {
                 InitializeTTT.Instance.PlaySound(shopItem.ButtonSound);
                 // Passes the current level state and the formatted description so the confirmation
                 // window matches what is shown on this entry.
-                Shop.Instance.ShowConfirmationWindow(this, shopItem, ordedCount, MoneyMultiplier, Price, description.text, BuyButtonCoinImage.sprite);
+                Shop.Instance.ShowConfirmationWindow(this, shopItem, ordedCount, levelMultiplier, Price, description.text, BuyButtonCoinImage.sprite);
             }
         }
         else

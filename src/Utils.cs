@@ -88,12 +88,12 @@ static public class Utils
 
     public static void ActivateItem(GameObject Parent, string Path, bool SetColor = false)
     {
-        Transform Item = Parent.transform.Find(Path);
-		if (Item != null)
+        Transform item = Parent.transform.Find(Path);
+		if (item != null)
 		{
             if (SetColor && RandomBool())
             {
-                SpriteRenderer sr = Item.gameObject.GetComponent<SpriteRenderer>();
+                SpriteRenderer sr = item.gameObject.GetComponent<SpriteRenderer>();
                 if (sr != null)
                 {
                     // Saturation stays within about 0.12 to 0.24 and value within about 0.31 to
@@ -104,18 +104,18 @@ static public class Utils
             // The item, its parent and its grandparent are all activated, so the path must be at
             // least two levels below the root of the item's hierarchy or the grandparent lookup
             // fails.
-            Item.gameObject.SetActive(true);
-			Item.parent.gameObject.SetActive (true);
-			Item.parent.parent.gameObject.SetActive (true);
+            item.gameObject.SetActive(true);
+			item.parent.gameObject.SetActive (true);
+			item.parent.parent.gameObject.SetActive (true);
 
-			for (int i = 0; i < Item.childCount; i++) {
-				Item.GetChild (i).gameObject.SetActive (true);
+			for (int i = 0; i < item.childCount; i++) {
+				item.GetChild (i).gameObject.SetActive (true);
 			}
 
-            SpriteRenderer parent = Parent.gameObject.GetComponent<SpriteRenderer>();
-            if (parent != null)
+            SpriteRenderer parentRenderer = Parent.gameObject.GetComponent<SpriteRenderer>();
+            if (parentRenderer != null)
             {
-                parent.color = Color.white;
+                parentRenderer.color = Color.white;
             }
 		}
     }
@@ -158,7 +158,7 @@ static public class Utils
         }
     }
 
-    public static void OnBuyButtonClick(JsonClasses.ShopItem shopItem, int ordedCount,int MoneyMultiplier, int Price)
+    public static void OnBuyButtonClick(JsonClasses.ShopItem shopItem, int ordedCount,int multiplier, int Price)
     {
         // The order count is incremented before it is saved, so the stored value is the passed
         // count plus one.
@@ -185,7 +185,7 @@ static public class Utils
         }
         if (shopItem.ID.Equals("com.quaravel.fentavo.moneymuliplier"))
         {
-            GameConstants.Shop.MoneyMultiplier2 = MoneyMultiplier;
+            GameConstants.Shop.MoneyMultiplier2 = multiplier;
         }
         if (shopItem.ID.Equals("com.quaravel.fentavo.alienbloodx2"))
         {
@@ -203,11 +203,11 @@ static public class Utils
         }
         if (shopItem.ID.Equals("com.quaravel.fentavo.increaseshieldtime"))
         {
-            GameConstants.Shop.ShieldTime = MoneyMultiplier;
+            GameConstants.Shop.ShieldTime = multiplier;
         }
         if (shopItem.ID.Equals("com.quaravel.fentavo.increaseenergydtime"))
         {
-            GameConstants.Shop.EnergyTime = MoneyMultiplier;
+            GameConstants.Shop.EnergyTime = multiplier;
         }
 
         ChallengeUtils.CheckChallenge(JsonClasses.Challenge.ACTION.Buy, shopItem.ID, 1, true);
