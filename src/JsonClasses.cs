@@ -193,7 +193,7 @@ namespace JsonClasses
         public Vector3 Direction;
         public bool ShowInOpenWindow;
 
-        // maximum floor for the start
+        // minimum floor for the start
         public int MinFloor;
         public Vector3 LeftPosition;
         public Vector3 RightPosition;

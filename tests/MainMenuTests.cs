@@ -127,7 +127,7 @@ public class MainMenuTests
     public void TheDailyGiftPaysTurnsIntoAClockAndStartsOverAfterClearingTheData()
     {
         StandInPlayer player = Harness.NewGame();
-        // Issue 12: the first gift waits past DailyGifts' 6-second refresh for its claim.
+        // The first gift waits past DailyGifts' 6-second refresh for its claim.
         player.Wait(10);
         player.Click(Menu + "DailyGift/Box");
         Assert.Equal(1000, GameConstants.Money);
@@ -141,7 +141,7 @@ public class MainMenuTests
         Assert.Matches(@"GiftWindow/Text: ""Next gift in \d+ h \d+ min""", player.ReadScreen());
         player.Click("MainMenu/Canvas/GiftWindow/Close");
 
-        // Issue 9: clearing the data starts the gifts over; a day later the gift is the first one.
+        // Clearing the data starts the gifts over; a day later the gift is the first one.
         player.Click(Menu + "Settings");
         player.Wait(0.5f);
         player.Click("Settings/ClearData");
@@ -165,7 +165,7 @@ public class MainMenuTests
         Assert.Null(EngineLoop.FindPath("MainMenu/Canvas/NickNameWindow"));
         Assert.True(EngineLoop.FindPath("MainMenu/Canvas/Tips").activeSelf);
         Assert.Contains("\"NickName\":\"Ann\"", Assert.Single(Sent(player, "UpdateNickName")));
-        // Issue 12: tapping a character next reloads the save, which keeps the name.
+        // Tapping a character next reloads the save, which keeps the name.
         player.Click("MainMenu/Canvas/Tips/Close");
         player.Click(Menu + "Players/Climber");
         Assert.Equal("Ann", GameConstants.Settings.Name);

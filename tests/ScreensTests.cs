@@ -63,7 +63,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Job9_LevelledItemBoughtWithCoinsAfterConfirmation()
+    public void LevelledItemBoughtWithCoinsAfterConfirmation()
     {
         StandInPlayer player = OpenShop(600);
         Assert.Equal("$ 600", Text("Shop/Money"));
@@ -87,7 +87,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Job9_TooLittleMoneyShowsTheItemsErrorAndChangesNothing()
+    public void TooLittleMoneyShowsTheItemsErrorAndChangesNothing()
     {
         StandInPlayer player = OpenShop(300);
         Click(player, Multiplier + "BuyButton");
@@ -101,7 +101,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Job9_RealMoneyItemGoesToTheStoreWhichAnswersUnpaid()
+    public void RealMoneyItemGoesToTheStoreWhichAnswersUnpaid()
     {
         StandInPlayer player = OpenShop(0);
         Click(player, "Shop/Items/com.quaravel.fentavo.removeads/BuyButton");
@@ -112,7 +112,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Job10_CompletedChallengeAnimatesOutIsReplacedAndTheLevelUpPays()
+    public void CompletedChallengeAnimatesOutIsReplacedAndTheLevelUpPays()
     {
         StandInPlayer player = Start();
         List<JsonClasses.Challenge> active = GameConstants.Challenges.ActiveChallenges;
@@ -154,7 +154,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Job12_SettingsAreKeptLanguageSwitchesDataClearsAndDebugScreensOpen()
+    public void SettingsAreKeptLanguageSwitchesDataClearsAndDebugScreensOpen()
     {
         StandInPlayer player = Start();
         Open(player, Menu + "Settings", "Settings");
@@ -197,7 +197,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Job13_CheatsOpenFromSettingsAndEditsAreKept()
+    public void CheatsOpenFromSettingsAndEditsAreKept()
     {
         StandInPlayer player = Start();
         Open(player, Menu + "Settings", "Settings");
